@@ -239,7 +239,7 @@ namespace FlasherBL
             return retval;
         }
 
-        internal static string VersionUIntToString(uint version, int size, bool bigEndian)
+        internal static string VersionUIntToString(uint version, int size = 4, bool bigEndian = true)
         {
             return VersionHexToString(UIntToArray(version, size, bigEndian));
         }
@@ -249,7 +249,7 @@ namespace FlasherBL
         /// otherwise array[offset + size - 1] is. For {0x12, 0x34}, big-endian gives 0x1234 and
         /// little-endian gives 0x3412.
         /// </summary>
-        internal static uint ArrayToUInt32(byte[] array, int offset, int size, bool bigEndian)
+        internal static uint ArrayToUInt32(byte[] array, int offset, int size, bool bigEndian = true)
         {
             if ((size > 4) || (size < 1))
             {

@@ -46,7 +46,7 @@ namespace FlasherBL.SM4000
                 CIdent ident = DownloadRequest(true, fw.FirmwareImageType);
 
                 ReportProgress(progress.Step(), "Checking download restrictions ..");
-                if (fw.FirmwareImageType == CFlasherFile4000.EImageType.APP)
+                if (fw.FirmwareImageType == CFlasherFile4000.EImageType.APPL)
                 {
                     // A TargetID of 0xFF accepts any reader.
                     if (fw.TargetID != 0xFF && fw.TargetID != ident.Id)
@@ -123,7 +123,7 @@ namespace FlasherBL.SM4000
             for (int i = 0; i < downloadRequest.Length; i++)
             {
                 // 'd' requests an application download, and 'K' a key download.
-                downloadRequest[i] = imageType == CFlasherFile4000.EImageType.APP ? 'd' : 'K';
+                downloadRequest[i] = imageType == CFlasherFile4000.EImageType.APPL ? 'd' : 'K';
             }
 
             Reader.ReadTimeout = 500;

@@ -21,7 +21,7 @@ namespace FlasherBL.VCP
         {
             get 
             {
-                if (((CFlasherFileVCP)FlasherFile).Platform == CFlasherFileVCP.ETargetPlatform.SM4000)
+                if (((CFlasherFileVCP)FlasherFile).Platform == (byte)CVcpDesignator.EPlatform.A4K)
 	            {
 		             return new uint[] { 38400, 115200 };
 	            }
@@ -33,7 +33,7 @@ namespace FlasherBL.VCP
         {
             get
             {
-                if (((CFlasherFileVCP)FlasherFile).Platform == CFlasherFileVCP.ETargetPlatform.SM4000)
+                if (((CFlasherFileVCP)FlasherFile).Platform == (byte)CVcpDesignator.EPlatform.A4K)
                 {
                     return false;
                 }
@@ -83,7 +83,7 @@ namespace FlasherBL.VCP
                     _prog.AddSteps(100, (fileVcp.itemList[selectedImageIndex].ImageSize / 128) + 2);
                 }
 
-                if (CSettingsBL.Instance.VcpFlasherType == Defs.EVcpFlasherTypes.VCP_FLASHER_SIMPLE)
+                if (CSettingsBL.Instance.VcpFlasherType == CSettingsBL.EVcpFlasherType.Simple)
                 {
                     unknownTagFound = DoSimpleDownload(fileVcp.VcpTags);
                 }
@@ -336,7 +336,7 @@ namespace FlasherBL.VCP
         /// </summary>
         byte GetTag(CVcpTag tag, params byte[] goodStatus)
         {
-            if (((CFlasherFileVCP)FlasherFile).Platform == CFlasherFileVCP.ETargetPlatform.SM4000)
+            if (((CFlasherFileVCP)FlasherFile).Platform == (byte)CVcpDesignator.EPlatform.A4K)
             {
                 var cmd = new SM4000.CVcpGetTag(Reader, (uint)tag.Index);
                 try { cmd.TxRx(goodStatus); }

@@ -1,6 +1,6 @@
 using System;
 using System.Text;
-using static FlasherBL.CKeyInfo;
+using static FlasherBL.VCP.CKeyInfo;
 
 namespace FlasherBL.VCP
 {
