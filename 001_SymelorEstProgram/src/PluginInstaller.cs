@@ -24,19 +24,19 @@ namespace Symelor.Est.Program
             // A missing package file is ignored without error.
             if (File.Exists(pluginFileName))
             {
-                string desPath = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + "\\Plugins\\";
+                string desPath = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + Path.DirectorySeparatorChar + "Plugins" + Path.DirectorySeparatorChar;
                 using (ZipArchive pluginFile = new ZipArchive(File.OpenRead(pluginFileName)))
                 {
                     bool firstTime = true;
 
                     foreach (ZipArchiveEntry fileEntry in pluginFile.Entries)
                     {
-                        string path = Path.GetDirectoryName(fileEntry.Name);
-                        string file = Path.GetFileName(fileEntry.Name);
+                        string path = Path.GetDirectoryName(fileEntry.FullName);
+                        string file = Path.GetFileName(fileEntry.FullName);
 
                         // Skips any entry whose resolved target, or whose folder, lies outside the
                         // Plugins folder.
-                        if (!IsInsideFolder(desPath, desPath + fileEntry.Name)
+                        if (!IsInsideFolder(desPath, desPath + fileEntry.FullName)
                             || (path.Length > 0 && !IsInsideFolder(desPath, desPath + path)))
                         {
                             continue;
@@ -57,7 +57,7 @@ namespace Symelor.Est.Program
 
                         if (file != string.Empty)
                         {
-                            using (FileStream fileStream = File.Create(desPath + fileEntry.Name))
+                            using (FileStream fileStream = File.Create(desPath + fileEntry.FullName))
                             {
                                 // The buffer is sized to the uncompressed entry length. A
                                 // zero-length entry gives an empty buffer, Read returns 0 and an

@@ -1,0 +1,13 @@
+namespace Symelor.Est.Program
+{
+    class Startup
+    {
+        /// <summary>
+        /// Installs the plugin package given as the first argument.
+        /// </summary>
+        public static void Main(string[] args)
+        {
+            PluginInstaller.InstallPlugin(args[0]);
+        }
+    }
+}
