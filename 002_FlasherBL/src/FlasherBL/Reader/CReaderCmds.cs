@@ -126,6 +126,28 @@ namespace FlasherBL
     }
 
     /// <summary>
+    /// Stores a user key at a place: data place, type, KDF, key bytes.
+    /// </summary>
+    public class CSetUserKey : CCmdBase
+    {
+        public CSetUserKey(CReaderBase reader, byte place, byte type, byte kdf, byte[] key) : base(reader)
+        {
+            Command = new CCmdFrame((byte)EReaderCmd.SET_USER_KEY, (new CByteArray(new byte[] { place, type, kdf }) + key).ToArray());
+        }
+    }
+
+    /// <summary>
+    /// Deletes the user key at a place.
+    /// </summary>
+    public class CDeleteUserKey : CCmdBase
+    {
+        public CDeleteUserKey(CReaderBase reader, byte place) : base(reader)
+        {
+            Command = new CCmdFrame((byte)EReaderCmd.DELETE_USER_KEY, place);
+        }
+    }
+
+    /// <summary>
     /// Reads the LC project ID permitted at a permission place; empty data means a free place.
     /// </summary>
     public class CGetLcProjectIdPermission : CCmdBase

@@ -72,6 +72,12 @@ namespace FlasherBL.VCP
             [Description("AES 128 INIT")]
             AES128_INIT = 13,
             /// <summary>
+            /// A user key whose type is still to be chosen (FormShowKeyStore's new key); no
+            /// reader answers it.
+            /// </summary>
+            [Description("User key")]
+            USER_KEY = 253,
+            /// <summary>
             /// Assigned for places whose GetUserKey status is not OK.
             /// </summary>
             [Description("2nd key index")]

@@ -132,7 +132,7 @@ namespace FlasherGUI.Forms {
         private void btnSetKey_Click(object sender, EventArgs e) {
             try {
                 // get current element if grid is not empty
-                var key = new FlasherBL.VCP.CKeyInfo(FlasherBL.VCP.CKeyInfo.EType.USER_KEY, 0, 0);
+                var key = new FlasherBL.VCP.CKeyInfo((byte)FlasherBL.VCP.CKeyInfo.EType.USER_KEY, 0, 0);
                 enableButtonsAndMenues(false);
                 // This is -1 when the grid shows no rows, so the default key above is kept.
                 int index = dataGridView1.FirstDisplayedScrollingRowIndex;

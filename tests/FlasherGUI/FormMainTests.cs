@@ -1,0 +1,201 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using FlasherBL;
+using FlasherGUI;
+using FlasherGUI.Forms;
+using Xunit;
+
+namespace Tests.FlasherGUI
+{
+    /// <summary>
+    /// The jobs of Flasher Pro's main window, as a user does them.
+    /// </summary>
+    public class FormMainTests : GuiTestBase
+    {
+        private static string Label(Form form, string name)
+        {
+            return Find<Label>(form, name).Text;
+        }
+
+        private static ToolStripDropDownItem RecentFiles(Form form)
+        {
+            return (ToolStripDropDownItem)ToolStrip(form).Items["tsddRecentFiles"];
+        }
+
+        private static string[] RecentEntries(Form form)
+        {
+            return RecentFiles(form).DropDownItems.Cast<ToolStripItem>().Where(x => x.Tag != null).Select(x => (string)x.Tag).ToArray();
+        }
+
+        [Fact]
+        public void Start_DeveloperKeepsSettingsButton_OthersNot()
+        {
+            using (var form = new FormMain(new[] { "-developer" }))
+            {
+                Assert.True(ToolStrip(form).Items.ContainsKey("tsbSettings"));
+                Assert.Contains("V", form.Text);
+            }
+            using (var form = new FormMain(new string[0]))
+            {
+                Assert.False(ToolStrip(form).Items.ContainsKey("tsbSettings"));
+                Assert.True(ToolStrip(form).Items.ContainsKey("tsbAbout"));
+            }
+        }
+
+        [Fact]
+        public void Start_WithFilePath_OpensIt()
+        {
+            string file = WriteFile("image.bin", CTestFile.Sm6000("Test image for SM-6300"));
+            using (var form = new FormMain(new[] { file }))
+            {
+                Assert.Equal("Test image for SM-6300", Label(form, "lblDescription"));
+                Assert.Equal("image.bin", Label(form, "lblFilename"));
+                Assert.NotEqual(string.Empty, Label(form, "lblCreationDate"));
+                // The info tooltip is a component, reached by its field.
+                var toolTip = (ToolTip)typeof(FormMain).GetField("toolTipFlasherFile", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+                Assert.NotEqual(string.Empty, toolTip.GetToolTip(Find<PictureBox>(form, "pbxInfo")));
+                Assert.Equal(new[] { file }, RecentEntries(form));
+            }
+        }
+
+        [Fact]
+        public void OpenInvalidFile_SaysSo_AndLeavesRecentList()
+        {
+            string good = WriteFile("good.bin", CTestFile.Sm6000("good"));
+            string bad = WriteFile("bad.bin", new byte[] { 1, 2, 3 });
+            CSettings.Instance.RecentFileList = new System.Collections.Specialized.StringCollection { bad, good };
+            FormMain form = null;
+            var boxes = AnswerMessageBoxes(() => form = new FormMain(new[] { bad }));
+            using (form)
+            {
+                Assert.Single(boxes);
+                Assert.Equal("Open File Error", boxes[0][0]);
+                Assert.Equal("Invalid flasher file.", boxes[0][1]);
+                Assert.Equal(new[] { good }, RecentEntries(form));
+                Assert.False(Find<Button>(form, "btnStart").Enabled);
+            }
+        }
+    
+
+        [Fact]
+        public void RecentList_ClickOpens_GoneFileAsksToBeRemoved()
+        {
+            string file = WriteFile("recent.bin", CTestFile.Sm6000("from the recent list"));
+            string gone = Path.Combine(Folder, "gone.bin");
+            CSettings.Instance.RecentFileList = new System.Collections.Specialized.StringCollection { gone, file };
+            using (var form = new FormMain(new string[0]))
+            {
+                Assert.Equal(new[] { gone, file }, RecentEntries(form));
+                RecentFiles(form).DropDownItems.Cast<ToolStripItem>().Single(x => (string)x.Tag == file).PerformClick();
+                Assert.Equal("from the recent list", Label(form, "lblDescription"));
+                Assert.Equal(new[] { file, gone }, RecentEntries(form));
+
+                var boxes = AnswerMessageBoxes(() =>
+                    RecentFiles(form).DropDownItems.Cast<ToolStripItem>().Single(x => (string)x.Tag == gone).PerformClick(), DialogResult.Yes);
+                Assert.Equal("File not found", boxes.Single()[0]);
+                Assert.Equal(new[] { file }, RecentEntries(form));
+            }
+        }
+
+        [Fact]
+        public void DragAndDropOfOneFile_OpensIt()
+        {
+            string file = WriteFile("dropped.bin", CTestFile.Sm6000("dropped"));
+            using (var form = new FormMain(new string[0]))
+            {
+                GroupBox target = Find<GroupBox>(form, "groupBox1");
+                Assert.True(target.AllowDrop);
+                var data = new DataObject(DataFormats.FileDrop, new[] { file });
+                var enter = new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.None);
+                // A drop arrives through the group box's protected event methods.
+                typeof(Control).GetMethod("OnDragEnter", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { enter });
+                Assert.Equal(DragDropEffects.Copy, enter.Effect);
+                var drop = new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy);
+                typeof(Control).GetMethod("OnDragDrop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { drop });
+                Assert.Equal("dropped", Label(form, "lblDescription"));
+
+                var two = new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { file, file }), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.None);
+                typeof(Control).GetMethod("OnDragEnter", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { two });
+                Assert.Equal(DragDropEffects.None, two.Effect);
+            }
+        }
+
+        [Fact]
+        public void ChooseReader_DownloadNeedsFileAndCompleteReader()
+        {
+            string file = WriteFile("image.bin", CTestFile.Sm6000("image"));
+            using (var form = new FormMain(new string[0]))
+            {
+                Button download = Find<Button>(form, "btnStart");
+                ComboBox port = Find<ComboBox>(form, "cbxReaderComPort");
+                ComboBox baud = Find<ComboBox>(form, "cbxBaudrate");
+                Find<RadioButton>(form, "rbUseComPort").Checked = true;
+                port.Items.Add("COM7");
+                port.SelectedItem = "COM7";
+                Assert.False(download.Enabled);
+
+                FormMainOpen(form, file);
+                Assert.Equal(CFlasherFactory.Instance.GetFlasher(file).SupportedBaudrates.Select(x => x.ToString()), baud.Items.Cast<string>());
+                if (baud.Items.Count > 1)
+                {
+                    baud.SelectedIndex = -1;
+                    Assert.False(download.Enabled);
+                    baud.SelectedIndex = 0;
+                }
+                Assert.True(download.Enabled);
+
+                // USB/FTDI: with no such port chosen the reader choice is not complete.
+                Find<RadioButton>(form, "rbUseUsbPort").Checked = true;
+                Assert.False(Find<ComboBox>(form, "cbxReaderUsbPort").Visible && download.Enabled);
+                Assert.False(download.Enabled);
+                Find<RadioButton>(form, "rbUseComPort").Checked = true;
+                Assert.True(download.Enabled);
+            }
+        }
+
+        /// <summary>
+        /// Opens a file the way the recent list does.
+        /// </summary>
+        private static void FormMainOpen(FormMain form, string file)
+        {
+            var data = new DataObject(DataFormats.FileDrop, new[] { file });
+            typeof(Control).GetMethod("OnDragDrop", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(Find<GroupBox>(form, "groupBox1"), new object[] { new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy) });
+        }
+
+        [Fact]
+        public void CloseAndStartAgain_SettingsAndRecentFilesAreBack()
+        {
+            string file = WriteFile("image.bin", CTestFile.Sm6000("image"));
+            using (var form = new FormMain(new[] { "-developer", file }))
+            {
+                form.Show();
+                Find<RadioButton>(form, "rbUseComPort").Checked = true;
+                ComboBox port = Find<ComboBox>(form, "cbxReaderComPort");
+                port.Items.Add("COM9");
+                port.SelectedItem = "COM9";
+                Find<ComboBox>(form, "cbxBaudrate").SelectedItem = "115200";
+                form.Location = new System.Drawing.Point(40, 30);
+                form.Size = new System.Drawing.Size(700, 400);
+                CSettingsBL.Instance.VcpFlasherType = CSettingsBL.EVcpFlasherType.Detailed;
+                form.Close();
+            }
+            Assert.True(File.Exists(CSettings.FilePath));
+
+            CSettingsBL.Instance.VcpFlasherType = CSettingsBL.EVcpFlasherType.Simple;
+            Restart();
+            using (var form = new FormMain(new string[0]))
+            {
+                Assert.Equal(new[] { file }, RecentEntries(form));
+                Assert.Equal("COM9", Find<ComboBox>(form, "cbxReaderComPort").Text);
+                Assert.Equal(new System.Drawing.Size(700, 400), form.Size);
+                Assert.Equal(new System.Drawing.Point(40, 30), CSettings.Instance.FormMainLocation);
+                Assert.Equal("115200", CSettings.Instance.ReaderBaudrate);
+                Assert.Equal(CSettingsBL.EVcpFlasherType.Detailed, CSettingsBL.Instance.VcpFlasherType);
+            }
+        }
+    }
+}
