@@ -7,7 +7,8 @@
 // --hw-pid N, --os-pid N, --os-version HEX, --min-os-version HEX, --se-version HEX,
 // --nrf-boot-version HEX, --restart-ms N (1500), --bootloader, --target-id N, --boot-version HEX,
 // --min-app-version HEX, --image-length N, --fail-cmd CMD:STATUS (answer CMD with STATUS; 0x6E
-// makes the bootloader's erase fail with 'e'), --bad-fcs-cmd CMD (answer with a wrong FCS).
+// makes the bootloader's erase fail with 'e'), --bad-fcs-cmd CMD (answer with a wrong FCS),
+// --permission PLACE:HEX (an LC project ID permission; user keys: CReaderStandInKeys.cs).
 // It prints "ready", then a line per request and state change.
 using System;
 using System.Collections.Concurrent;
@@ -26,6 +27,10 @@ partial class CReaderStandIn
         BLE_FW_DL_START = 0x3F,
         BLE_FW_DL_DATA = 0x40,
         BLE_FW_DL_FINALIZE = 0x41,
+        GET_USER_KEY = 0x50,
+        SET_USER_KEY = 0x51,
+        DELETE_USER_KEY = 0x52,
+        GET_LC_PROJECT_ID_PERMISSION = 0x53,
         FWDL_GET_INFO = 0xE0,
         FWDL_START = 0xE1,
         FWDL_DATA = 0xE2,
@@ -82,6 +87,10 @@ partial class CReaderStandIn
             { (byte)ECmd.BLE_FW_DL_START, BleFwDlStart },
             { (byte)ECmd.BLE_FW_DL_DATA, BleFwDlData },
             { (byte)ECmd.BLE_FW_DL_FINALIZE, BleFwDlFinalize },
+            { (byte)ECmd.GET_USER_KEY, GetUserKey },
+            { (byte)ECmd.SET_USER_KEY, SetUserKey },
+            { (byte)ECmd.DELETE_USER_KEY, DeleteUserKey },
+            { (byte)ECmd.GET_LC_PROJECT_ID_PERMISSION, GetLcProjectIdPermission },
             { (byte)ECmd.FWDL_GET_INFO, FwdlGetInfo },
             { (byte)ECmd.FWDL_START, FwdlStart },
             { (byte)ECmd.FWDL_DATA, FwdlData },
@@ -109,6 +118,7 @@ partial class CReaderStandIn
                 case "--image-length": _imageLength = Num(value); break;
                 case "--fail-cmd": _failCmd[(byte)Num(value.Split(':')[0])] = (byte)Num(value.Split(':')[1]); break;
                 case "--bad-fcs-cmd": _badFcsCmd.Add((byte)Num(value)); break;
+                case "--permission": StorePermission((byte)Num(value.Split(':')[0]), Hex(value.Split(':')[1])); break;
                 default: throw new ArgumentException("Unknown option " + option);
             }
         }
