@@ -8,7 +8,8 @@
 // --nrf-boot-version HEX, --restart-ms N (1500), --bootloader, --target-id N, --boot-version HEX,
 // --min-app-version HEX, --image-length N, --fail-cmd CMD:STATUS (answer CMD with STATUS; 0x6E
 // makes the bootloader's erase fail with 'e'), --bad-fcs-cmd CMD (answer with a wrong FCS),
-// --permission PLACE:HEX (an LC project ID permission; user keys: CReaderStandInKeys.cs).
+// --permission PLACE:HEX (an LC project ID permission; user keys: CReaderStandInKeys.cs),
+// --password TEXT, --unknown-tags N,N (VCP tags: CReaderStandInVcp.cs).
 // It prints "ready", then a line per request and state change.
 using System;
 using System.Collections.Concurrent;
@@ -27,10 +28,16 @@ partial class CReaderStandIn
         BLE_FW_DL_START = 0x3F,
         BLE_FW_DL_DATA = 0x40,
         BLE_FW_DL_FINALIZE = 0x41,
+        VCP_LOAD_PARSE = 0x42,
+        VCP_ACCEPT_TAG = 0x43,
+        VCP_GET_TAG_4000 = 0x44,
         GET_USER_KEY = 0x50,
         SET_USER_KEY = 0x51,
         DELETE_USER_KEY = 0x52,
         GET_LC_PROJECT_ID_PERMISSION = 0x53,
+        VCP_GET_TAG = 0x58,
+        CDDL_CONTROL = 0x77,
+        CDDL_DATA = 0x78,
         FWDL_GET_INFO = 0xE0,
         FWDL_START = 0xE1,
         FWDL_DATA = 0xE2,
@@ -87,10 +94,16 @@ partial class CReaderStandIn
             { (byte)ECmd.BLE_FW_DL_START, BleFwDlStart },
             { (byte)ECmd.BLE_FW_DL_DATA, BleFwDlData },
             { (byte)ECmd.BLE_FW_DL_FINALIZE, BleFwDlFinalize },
+            { (byte)ECmd.VCP_LOAD_PARSE, VcpLoadParse },
+            { (byte)ECmd.VCP_ACCEPT_TAG, VcpAcceptTag },
+            { (byte)ECmd.VCP_GET_TAG_4000, VcpGetTag4000 },
             { (byte)ECmd.GET_USER_KEY, GetUserKey },
             { (byte)ECmd.SET_USER_KEY, SetUserKey },
             { (byte)ECmd.DELETE_USER_KEY, DeleteUserKey },
             { (byte)ECmd.GET_LC_PROJECT_ID_PERMISSION, GetLcProjectIdPermission },
+            { (byte)ECmd.VCP_GET_TAG, VcpGetTag },
+            { (byte)ECmd.CDDL_CONTROL, CddlControl },
+            { (byte)ECmd.CDDL_DATA, CddlData },
             { (byte)ECmd.FWDL_GET_INFO, FwdlGetInfo },
             { (byte)ECmd.FWDL_START, FwdlStart },
             { (byte)ECmd.FWDL_DATA, FwdlData },
@@ -118,6 +131,8 @@ partial class CReaderStandIn
                 case "--image-length": _imageLength = Num(value); break;
                 case "--fail-cmd": _failCmd[(byte)Num(value.Split(':')[0])] = (byte)Num(value.Split(':')[1]); break;
                 case "--bad-fcs-cmd": _badFcsCmd.Add((byte)Num(value)); break;
+                case "--password": _password = value; break;
+                case "--unknown-tags": _unknownTags.UnionWith(value.Split(',').Select(x => (byte)Num(x))); break;
                 case "--permission": StorePermission((byte)Num(value.Split(':')[0]), Hex(value.Split(':')[1])); break;
                 default: throw new ArgumentException("Unknown option " + option);
             }

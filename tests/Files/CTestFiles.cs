@@ -65,17 +65,28 @@ namespace Tests.Files
         /// </summary>
         public static byte[] Vcp(bool withMeta = true, int imageSize = 256)
         {
-            byte[] designator = Item(1, Text("VCP").Concat(new byte[] { 1, 2 }).ToArray(), 1);
-            byte[] description = Item(6, Text("Test VCP"), 1);
-            byte[] image = Item(29, Filled(184, 0x29), 1);
-            byte[] end = Item(28, new byte[8], 1);
-            int metaLength = 2 + 60;
-            int offset = designator.Length + description.Length + (withMeta ? metaLength : 0) + image.Length + end.Length;
-            byte[] meta = CUtils.UIntToArray((uint)offset, 4, true).Concat(CUtils.UIntToArray((uint)imageSize, 4, true))
-                .Concat(new byte[] { 4, 4 }).Concat(CUtils.UIntToArray(0x01000000, 4, true)).Concat(new byte[50]).ToArray();
-            meta[14] = 0x10;
-            return designator.Concat(description).Concat(withMeta ? Item(30, meta, 1) : new byte[0]).Concat(image).Concat(end)
-                .Concat(Filled(imageSize, 0x77)).ToArray();
+            return Vcp(2, new byte[0][], withMeta, (29, Filled(imageSize, 0x77)));
+        }
+
+        /// <summary>
+        /// A VCP package: designator, description, the tags (items with 1-byte lengths), for each
+        /// image its meta tag (30 before image tag 29, 38 before custom binary data tag 37) and
+        /// image tag, the end tag 28, then the images' data. Custom binary data ends with 16 bytes
+        /// that its meta size leaves out.
+        /// </summary>
+        public static byte[] Vcp(byte platform, byte[][] tags, bool withMeta, params (byte Tag, byte[] Data)[] images)
+        {
+            byte[] vcp = Item(1, Text("VCP").Concat(new byte[] { 1, platform }).ToArray(), 1).Concat(Item(6, Text("Test VCP"), 1))
+                .Concat(tags.SelectMany(x => x)).ToArray();
+            int offset = vcp.Length + images.Sum(x => (withMeta ? (x.Tag == 29 ? 62 : 10) : 0) + 186) + 10;
+            foreach ((byte Tag, byte[] Data) image in images)
+            {
+                byte[] meta = CUtils.UIntToArray((uint)offset, 4, true).Concat(CUtils.UIntToArray((uint)(image.Data.Length - (image.Tag == 29 ? 0 : 16)), 4, true))
+                    .Concat(image.Tag == 29 ? new byte[] { 4, 4, 1, 0, 0, 0, 0x10 }.Concat(new byte[45]) : new byte[0]).ToArray();
+                vcp = vcp.Concat(withMeta ? Item((byte)(image.Tag + 1), meta, 1) : new byte[0]).Concat(Item(image.Tag, Filled(184, image.Tag), 1)).ToArray();
+                offset += image.Data.Length;
+            }
+            return vcp.Concat(Item(28, new byte[8], 1)).Concat(images.SelectMany(x => x.Data)).ToArray();
         }
 
         public static string Write(byte[] data, string extension = ".bin")

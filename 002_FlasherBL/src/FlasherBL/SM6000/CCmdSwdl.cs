@@ -226,7 +226,7 @@ namespace FlasherBL.SM6000
             request.Add((byte)CTlv.EESpecialTags.ESET_TAG_TAGINDEX);
             request.Add((byte)sizeof(UInt16));
             // Only the low 16 bits of tagIndex are sent.
-            request.Add((UInt16)tagIndex);
+            request.Add((UInt16)tagIndex, true);
             Command = new CCmdFrame((byte)ECmd.VCP_GET_TAG, request.ToArray());
         }
 
