@@ -6,6 +6,8 @@ using System.Windows.Forms;
 using FlasherBL;
 using FlasherGUI;
 using FlasherGUI.Forms;
+using Tests.Files;
+using Tests.Reader;
 using Xunit;
 
 namespace Tests.FlasherGUI
@@ -48,10 +50,10 @@ namespace Tests.FlasherGUI
         [Fact]
         public void Start_WithFilePath_OpensIt()
         {
-            string file = WriteFile("image.bin", CTestFile.Sm6000("Test image for SM-6300"));
+            string file = WriteFile("image.bin", CTestFiles.Image6000());
             using (var form = new FormMain(new[] { file }))
             {
-                Assert.Equal("Test image for SM-6300", Label(form, "lblDescription"));
+                Assert.Equal("SM-6000 test image", Label(form, "lblDescription"));
                 Assert.Equal("image.bin", Label(form, "lblFilename"));
                 Assert.NotEqual(string.Empty, Label(form, "lblCreationDate"));
                 // The info tooltip is a component, reached by its field.
@@ -64,7 +66,7 @@ namespace Tests.FlasherGUI
         [Fact]
         public void OpenInvalidFile_SaysSo_AndLeavesRecentList()
         {
-            string good = WriteFile("good.bin", CTestFile.Sm6000("good"));
+            string good = WriteFile("good.bin", CTestFiles.Image6000());
             string bad = WriteFile("bad.bin", new byte[] { 1, 2, 3 });
             CSettings.Instance.RecentFileList = new System.Collections.Specialized.StringCollection { bad, good };
             FormMain form = null;
@@ -83,14 +85,14 @@ namespace Tests.FlasherGUI
         [Fact]
         public void RecentList_ClickOpens_GoneFileAsksToBeRemoved()
         {
-            string file = WriteFile("recent.bin", CTestFile.Sm6000("from the recent list"));
+            string file = WriteFile("recent.bin", CTestFiles.Image6000());
             string gone = Path.Combine(Folder, "gone.bin");
             CSettings.Instance.RecentFileList = new System.Collections.Specialized.StringCollection { gone, file };
             using (var form = new FormMain(new string[0]))
             {
                 Assert.Equal(new[] { gone, file }, RecentEntries(form));
                 RecentFiles(form).DropDownItems.Cast<ToolStripItem>().Single(x => (string)x.Tag == file).PerformClick();
-                Assert.Equal("from the recent list", Label(form, "lblDescription"));
+                Assert.Equal("SM-6000 test image", Label(form, "lblDescription"));
                 Assert.Equal(new[] { file, gone }, RecentEntries(form));
 
                 var boxes = AnswerMessageBoxes(() =>
@@ -103,7 +105,7 @@ namespace Tests.FlasherGUI
         [Fact]
         public void DragAndDropOfOneFile_OpensIt()
         {
-            string file = WriteFile("dropped.bin", CTestFile.Sm6000("dropped"));
+            string file = WriteFile("dropped.bin", CTestFiles.Image6000());
             using (var form = new FormMain(new string[0]))
             {
                 GroupBox target = Find<GroupBox>(form, "groupBox1");
@@ -115,7 +117,7 @@ namespace Tests.FlasherGUI
                 Assert.Equal(DragDropEffects.Copy, enter.Effect);
                 var drop = new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy);
                 typeof(Control).GetMethod("OnDragDrop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { drop });
-                Assert.Equal("dropped", Label(form, "lblDescription"));
+                Assert.Equal("SM-6000 test image", Label(form, "lblDescription"));
 
                 var two = new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { file, file }), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.None);
                 typeof(Control).GetMethod("OnDragEnter", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { two });
@@ -126,7 +128,7 @@ namespace Tests.FlasherGUI
         [Fact]
         public void ChooseReader_DownloadNeedsFileAndCompleteReader()
         {
-            string file = WriteFile("image.bin", CTestFile.Sm6000("image"));
+            string file = WriteFile("image.bin", CTestFiles.Image6000());
             using (var form = new FormMain(new string[0]))
             {
                 Button download = Find<Button>(form, "btnStart");
@@ -156,6 +158,36 @@ namespace Tests.FlasherGUI
             }
         }
 
+        [Fact]
+        public void Download_RunsOnWorker_ReportsThroughTheWindow()
+        {
+            string file = WriteFile("image.bin", CTestFiles.Image6000(4, 4));
+            using (var standIn = new CReaderStandIn("--hw-pid 4 --os-pid 4 --restart-ms 300"))
+            using (var form = new FormMain(new[] { file }))
+            {
+                form.Show();
+                ComboBox port = Find<ComboBox>(form, "cbxReaderComPort");
+                port.Items.Add(standIn.HostPort);
+                port.SelectedItem = standIn.HostPort;
+                Find<ComboBox>(form, "cbxBaudrate").SelectedItem = "115200";
+                Button download = Find<Button>(form, "btnStart");
+
+                var boxes = AnswerMessageBoxes(() =>
+                {
+                    download.PerformClick();
+                    Assert.Equal("Cancel", download.Text);
+                    var sw = System.Diagnostics.Stopwatch.StartNew();
+                    while (download.Text == "Cancel" && sw.ElapsedMilliseconds < 30000)
+                    {
+                        Application.DoEvents();
+                    }
+                });
+                Assert.Equal(new[] { "Download Done", "Download successfully completed" }, boxes.Single());
+                Assert.Equal("Download", download.Text);
+                Assert.Contains(CLogger.Instance.LogList, x => x.Type == CLogObject.EType.RX_FRAME_GOOD);
+            }
+        }
+
         /// <summary>
         /// Opens a file the way the recent list does.
         /// </summary>
@@ -169,7 +201,7 @@ namespace Tests.FlasherGUI
         [Fact]
         public void CloseAndStartAgain_SettingsAndRecentFilesAreBack()
         {
-            string file = WriteFile("image.bin", CTestFile.Sm6000("image"));
+            string file = WriteFile("image.bin", CTestFiles.Image6000());
             using (var form = new FormMain(new[] { "-developer", file }))
             {
                 form.Show();
