@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using FlasherBL;
+using FlasherBL.Reader;
 using Tests.Files;
 using Xunit;
 
@@ -26,11 +27,12 @@ namespace Tests.Reader
         }
 
         /// <summary>
-        /// Runs the download like FormMain, answering each question with answer. Returns the
-        /// result, the message and the captions of the questions asked.
+        /// Runs the download like FormMain, answering each question with answer, through reader
+        /// (default: a serial reader on the stand-in's pty). Returns the result, the message and
+        /// the captions of the questions asked.
         /// </summary>
-        private static (CFlasher.EResult Result, string Message, string Questions) Download(CReaderStandIn standIn, byte[] image,
-            DialogResult answer = DialogResult.OK, Action<CFlasher, string> progress = null)
+        internal static (CFlasher.EResult Result, string Message, string Questions) Download(CReaderStandIn standIn, byte[] image,
+            DialogResult answer = DialogResult.OK, Action<CFlasher, string> progress = null, CReaderBase reader = null)
         {
             string file = Path.Combine(Path.GetDirectoryName(standIn.HostPort), "image.bin");
             File.WriteAllBytes(file, image);
@@ -40,7 +42,7 @@ namespace Tests.Reader
             flasher.TaskCompletedEvent += (r, m) => { result.Item1 = r; result.Item2 = m; done.Set(); };
             flasher.UserQueryEvent += (m, caption, b, i) => { result.Item3 += caption + ";"; return answer; };
             flasher.ProgressChangedEvent += (p, m) => progress?.Invoke(flasher, m);
-            flasher.Download(null, standIn.CreateSerialReader());
+            flasher.Download(null, reader ?? standIn.CreateSerialReader());
             Assert.True(done.Wait(30000), "download did not end");
             return result;
         }

@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.Threading;
 using FlasherBL;
 using FlasherBL.Reader;
 using Tests.Files;
@@ -40,17 +38,8 @@ namespace Tests.Usb
         /// </summary>
         private static void Download(CReaderStandIn standIn, CReaderBase reader)
         {
-            string file = Path.Combine(Path.GetDirectoryName(standIn.HostPort), "image.bin");
-            File.WriteAllBytes(file, CTestFiles.Image6000(4, 4));
-            CFlasher flasher = CFlasherFactory.Instance.GetFlasher(file);
-            ManualResetEventSlim done = new ManualResetEventSlim();
-            CFlasher.EResult result = CFlasher.EResult.Error;
-            string message = null;
-            flasher.TaskCompletedEvent += (r, m) => { result = r; message = m; done.Set(); };
-            flasher.UserQueryEvent += (m, caption, b, i) => System.Windows.Forms.DialogResult.OK;
-            flasher.Download(null, reader);
-            Assert.True(done.Wait(30000), "download did not end");
-            Assert.Equal((CFlasher.EResult.Ok, "Download successfully completed"), (result, message));
+            var dl = DownloadTests.Download(standIn, CTestFiles.Image6000(4, 4), reader: reader);
+            Assert.Equal((CFlasher.EResult.Ok, "Download successfully completed"), (dl.Result, dl.Message));
             Assert.Contains("SM-6000 image of 384 bytes installed", standIn.Output);
         }
 
