@@ -76,13 +76,13 @@ namespace Tests.Files
         }
 
         [Theory]
-        [InlineData("crc")]
-        [InlineData("missing")]
-        [InlineData("length")]
-        [InlineData("count")]
-        [InlineData("size")]
-        [InlineData("extension")]
-        public void DamagedImagesThrow(string fault)
+        [InlineData("crc", "Checksum mismatch")]
+        [InlineData("missing", "Tag 21: 0 items found, 1 to 1 expected")]
+        [InlineData("length", "Tag 21: length 383, 384 to 524800 expected")]
+        [InlineData("count", "Tag 20: 2 items found, 1 to 1 expected")]
+        [InlineData("size", "File exceeds 544768 bytes")]
+        [InlineData("extension", "A .bin file is expected")]
+        public void DamagedImagesThrow(string fault, string message)
         {
             byte[] data;
             string extension = ".bin";
@@ -110,10 +110,7 @@ namespace Tests.Files
                     break;
             }
             Exception ex = Assert.ThrowsAny<Exception>(() => new CFlasherFile6000(Write(data, extension)));
-            if (fault == "crc")
-            {
-                Assert.Equal("Checksum mismatch", ex.Message);
-            }
+            Assert.Equal(message, ex.Message);
         }
 
         [Fact]

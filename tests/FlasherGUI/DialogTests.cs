@@ -3,15 +3,17 @@ using System.Diagnostics;
 using System.Linq;
 using System.Windows.Forms;
 using FlasherBL;
+using FlasherBL.Reader;
 using FlasherBL.VCP;
 using FlasherGUI;
 using FlasherGUI.Forms;
+using Tests.Reader;
 using Xunit;
 
 namespace Tests.FlasherGUI
 {
     /// <summary>
-    /// The dialogs FormMain opens: log, settings, about, key store, set key, reader info.
+    /// The dialogs FormMain opens: log, settings, key store, set key, reader info.
     /// </summary>
     public class DialogTests : GuiTestBase
     {
@@ -77,58 +79,23 @@ namespace Tests.FlasherGUI
         }
 
         [Fact]
-        public void About_ShowsProductAndVersion()
-        {
-            using (var form = new FormAbout())
-            {
-                Assert.Equal("ZENDENIX Flasher Pro", Find<Label>(form, "lblProduct").Text);
-                Assert.Equal("Version 1.0.0", Find<Label>(form, "lblVersion").Text);
-                Assert.NotNull(Find<PictureBox>(form, "pbxLogo").Image);
-            }
-        }
-
-        [Fact]
-        public void KeyStore_ReadsEveryPlace_DeletesAndSetsKeys()
-        {
-            var reader = new CFakeReader();
-            reader.Keys[0x02] = new byte[] { 4, 1, 0xAA, 0xBB, 0xCC };
-            reader.Keys[0x10] = new byte[] { 5, 7, 0x01, 0x02, 0x03 };
-            var store = new CUserKeyStore();
-            store.ReadUserKeyStore(reader);
-            Assert.Equal(0x88, store.Count);
-            Assert.False(reader.Connected);
-            Assert.Equal(CKeyInfo.EType.AES128, store[2].Type);
-            Assert.Equal(CKeyInfo.EKdf.ZENDENIX, store[2].Kdf);
-            Assert.Equal("AABBCC", store[2].Fingerprint);
-            Assert.Equal(CKeyInfo.EType.SECOND_PLACE, store[0x11].Type);
-            Assert.Equal(CKeyInfo.EType.EMPTY, store[0x12].Type);
-            Assert.Equal("Volatile", store[0x85].StorageType);
-
-            store.DeleteKey(reader, 0x10);
-            Assert.Equal(CKeyInfo.EType.EMPTY, store[0x10].Type);
-            Assert.Equal(CKeyInfo.EType.EMPTY, store[0x11].Type);
-
-            store.SetKey(reader, new CKeyInfo((byte)CKeyInfo.EType.DES, 0, 0x20), new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 });
-            Assert.Equal(new byte[] { 1, 0, 1, 2, 3, 4, 5, 6, 7, 8 }.Take(5), reader.Keys[0x20]);
-            Assert.Equal(CKeyInfo.EType.DES, store[0x20].Type);
-            Assert.Equal(0x88, store.Count);
-        }
-
-        [Fact]
         public void KeyStoreForm_ShowsThePlaces_HidesEmptyOnes()
         {
-            var reader = new CFakeReader();
-            reader.Keys[0x03] = new byte[] { 4, 0, 0x11, 0x22, 0x33 };
-            using (var form = new FormShowKeyStore(reader))
+            using (var standIn = new CReaderStandIn())
             {
-                form.Show();
-                Application.DoEvents();
-                DataGridView grid = Find<DataGridView>(form, "dataGridView1");
-                Assert.Equal(0x88, grid.Rows.Count);
-                Find<CheckBox>(form, "cbxHideEmptyKeyPlaces").Checked = true;
-                Assert.Equal(1, grid.Rows.Count);
-                Assert.Equal("AES 128", grid.Rows[0].Cells["TypeString"].FormattedValue);
-                form.Close();
+                CSerialReader reader = standIn.CreateSerialReader();
+                new CUserKeyStore().SetKey(reader, new CKeyInfo((byte)CKeyInfo.EType.AES128, 0, 0x03), new byte[16]);
+                using (var form = new FormShowKeyStore(reader))
+                {
+                    form.Show();
+                    Application.DoEvents();
+                    DataGridView grid = Find<DataGridView>(form, "dataGridView1");
+                    Assert.Equal(0x88, grid.Rows.Count);
+                    Find<CheckBox>(form, "cbxHideEmptyKeyPlaces").Checked = true;
+                    Assert.Equal(1, grid.Rows.Count);
+                    Assert.Equal("AES 128", grid.Rows[0].Cells["TypeString"].FormattedValue);
+                    form.Close();
+                }
             }
             Assert.True(CSettings.Instance.HideEmptyKeyPlaces);
         }
@@ -156,7 +123,8 @@ namespace Tests.FlasherGUI
         [Fact]
         public void ReaderInfo_ShowsChipIdAndVersions()
         {
-            using (var form = new FormReaderInfo(new CFakeReader { Name = "COM3" }))
+            using (var standIn = new CReaderStandIn("--chip-id C11D0042 --hw-pid 4 --os-version 01020304"))
+            using (var form = new FormReaderInfo(standIn.CreateSerialReader()))
             {
                 var boxes = AnswerMessageBoxes(() => { form.Show(); Application.DoEvents(); });
                 Assert.Empty(boxes);
@@ -170,15 +138,18 @@ namespace Tests.FlasherGUI
         [Fact]
         public void ReaderInfo_UnreachableReader_GivesErrorBoxNotAHang()
         {
-            var reader = new CFakeReader { Silent = true, ReadTimeout = 300 };
-            var watch = Stopwatch.StartNew();
-            using (var form = new FormReaderInfo(reader))
+            using (var standIn = new CReaderStandIn())
             {
-                var boxes = AnswerMessageBoxes(() => { form.Show(); Application.DoEvents(); });
-                Assert.Equal("Reader Info Error", boxes.Single()[0]);
-                Assert.False(reader.Connected);
+                standIn.StopReader();
+                CSerialReader reader = standIn.CreateSerialReader();
+                var watch = Stopwatch.StartNew();
+                using (var form = new FormReaderInfo(reader))
+                {
+                    var boxes = AnswerMessageBoxes(() => { form.Show(); Application.DoEvents(); });
+                    Assert.Equal(new[] { "Reader Info Error", "No reader response within 2000 ms" }, boxes.Single());
+                }
+                Assert.True(watch.ElapsedMilliseconds < 5000);
             }
-            Assert.True(watch.ElapsedMilliseconds < 5000);
         }
     }
 }

@@ -87,18 +87,21 @@ namespace Tests.FlasherGUI
         {
             string file = WriteFile("recent.bin", CTestFiles.Image6000());
             string gone = Path.Combine(Folder, "gone.bin");
+            string[] more = Enumerable.Range(0, CMruManager.MaxEntries).Select(i => "more" + i).ToArray();
             CSettings.Instance.RecentFileList = new System.Collections.Specialized.StringCollection { gone, file };
+            CSettings.Instance.RecentFileList.AddRange(more);
             using (var form = new FormMain(new string[0]))
             {
-                Assert.Equal(new[] { gone, file }, RecentEntries(form));
+                // The list keeps the newest MaxEntries files
+                Assert.Equal(new[] { gone, file }.Concat(more).Take(CMruManager.MaxEntries), RecentEntries(form));
                 RecentFiles(form).DropDownItems.Cast<ToolStripItem>().Single(x => (string)x.Tag == file).PerformClick();
                 Assert.Equal("SM-6000 test image", Label(form, "lblDescription"));
-                Assert.Equal(new[] { file, gone }, RecentEntries(form));
+                Assert.Equal(new[] { file, gone }.Concat(more).Take(CMruManager.MaxEntries), RecentEntries(form));
 
                 var boxes = AnswerMessageBoxes(() =>
                     RecentFiles(form).DropDownItems.Cast<ToolStripItem>().Single(x => (string)x.Tag == gone).PerformClick(), DialogResult.Yes);
                 Assert.Equal("File not found", boxes.Single()[0]);
-                Assert.Equal(new[] { file }, RecentEntries(form));
+                Assert.Equal(new[] { file }.Concat(more).Take(CMruManager.MaxEntries - 1), RecentEntries(form));
             }
         }
 

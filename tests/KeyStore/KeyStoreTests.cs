@@ -1,9 +1,7 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
-using System.Threading;
 using FlasherBL;
 using FlasherBL.Reader;
 using FlasherBL.VCP;
@@ -55,27 +53,13 @@ namespace Tests.KeyStore
         [Fact]
         public void ReadFromSilentPort_FailsWithTimeout()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "silent-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            string host = Path.Combine(dir, "host");
-            // A pty pair with nobody on the other end
-            Process socat = Process.Start(new ProcessStartInfo("socat", string.Format("pty,raw,echo=0,link={0} pty,raw,echo=0,link={1}", host, Path.Combine(dir, "reader"))) { UseShellExecute = false });
-            try
+            using (CReaderStandIn standIn = new CReaderStandIn())
             {
-                for (int i = 0; i < 100 && !File.Exists(host); i++)
-                {
-                    Thread.Sleep(50);
-                }
-                CSerialReader reader = new CSerialReader { Name = host, Baudrate = "115200", ReadTimeout = 300 };
+                standIn.StopReader();
+                CSerialReader reader = standIn.CreateSerialReader();
                 Stopwatch watch = Stopwatch.StartNew();
                 Assert.Throws<TimeoutException>(() => new CUserKeyStore().ReadUserKeyStore(reader));
                 Assert.True(watch.ElapsedMilliseconds < 5000);
-            }
-            finally
-            {
-                socat.Kill();
-                socat.WaitForExit(2000);
-                Directory.Delete(dir, true);
             }
         }
     }

@@ -73,6 +73,15 @@ namespace Tests.Reader
             return true;
         }
 
+        /// <summary>
+        /// Ends the stand-in; its pty pair stays, so the reader no longer answers.
+        /// </summary>
+        public void StopReader()
+        {
+            _standIn.Kill();
+            _standIn.WaitForExit(2000);
+        }
+
         public CSerialReader CreateSerialReader()
         {
             return new CSerialReader { Name = HostPort, Baudrate = "115200" };
