@@ -28,7 +28,8 @@ namespace Tests.Reader
 
         /// <summary>
         /// Runs the download like FormMain, answering each question with answer, through reader
-        /// (default: a serial reader on the stand-in's pty). Returns the result, the message and
+        /// (default: a serial reader on the stand-in's pty), then checks that the next Connect of
+        /// that reader starts from the default read timeout. Returns the result, the message and
         /// the captions of the questions asked.
         /// </summary>
         internal static (CFlasher.EResult Result, string Message, string Questions) Download(CReaderStandIn standIn, byte[] image,
@@ -42,8 +43,12 @@ namespace Tests.Reader
             flasher.TaskCompletedEvent += (r, m) => { result.Item1 = r; result.Item2 = m; done.Set(); };
             flasher.UserQueryEvent += (m, caption, b, i) => { result.Item3 += caption + ";"; return answer; };
             flasher.ProgressChangedEvent += (p, m) => progress?.Invoke(flasher, m);
-            flasher.Download(null, reader ?? standIn.CreateSerialReader());
+            reader = reader ?? standIn.CreateSerialReader();
+            flasher.Download(null, reader);
             Assert.True(done.Wait(30000), "download did not end");
+            reader.Connect();
+            Assert.Equal(CReaderBase.DefaultReadTimeout, reader.ReadTimeout);
+            reader.Disconnect();
             return result;
         }
 
@@ -100,15 +105,18 @@ namespace Tests.Reader
             }
         }
 
-        [Fact]
-        public void CancelStopsDownload()
+        [Theory]
+        [InlineData("", "Downloading block 2 ..", "FWDL_DATA: 256 bytes received", "384 bytes")]
+        // Cancel while the reader restarts after the reset
+        [InlineData("--restart-ms 15000", "Waiting 20 seconds for firmware update completion ..", "APPL_STATE: reset", "state RUNNING")]
+        public void CancelStopsDownload(string options, string cancelAt, string done, string notDone)
         {
-            using (CReaderStandIn standIn = new CReaderStandIn("--chip-id", ChipIdHex))
+            using (CReaderStandIn standIn = new CReaderStandIn(options, "--chip-id", ChipIdHex))
             {
-                var dl = Download(standIn, Image6000(), DialogResult.OK, (flasher, message) => flasher.Cancelled |= message == "Downloading block 2 ..");
+                var dl = Download(standIn, Image6000(), DialogResult.OK, (flasher, message) => flasher.Cancelled |= message == cancelAt);
                 Assert.Equal((CFlasher.EResult.Cancelled, "Firmware download cancelled"), (dl.Result, dl.Message));
-                Assert.Contains("FWDL_DATA: 256 bytes received", standIn.Output);
-                Assert.DoesNotContain("384 bytes", standIn.Output);
+                Assert.Contains(done, standIn.Output);
+                Assert.DoesNotContain(notDone, standIn.Output);
             }
         }
 

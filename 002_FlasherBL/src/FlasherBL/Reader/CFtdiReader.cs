@@ -31,6 +31,7 @@ namespace FlasherBL.Reader
         #region Methods
         public override void Connect()
         {
+            ReadTimeout = DefaultReadTimeout;
             if (_ftdi != null)
             {
                 return;

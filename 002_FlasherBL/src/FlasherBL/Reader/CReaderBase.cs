@@ -25,9 +25,12 @@ namespace FlasherBL.Reader
         public string Baudrate { get; set; } = string.Empty;
 
         /// <summary>
-        /// Milliseconds a Read waits for all requested bytes before a TimeoutException.
+        /// Milliseconds a Read waits for all requested bytes before a TimeoutException; each
+        /// Connect starts from DefaultReadTimeout.
         /// </summary>
-        public int ReadTimeout { get; set; } = 2000;
+        public int ReadTimeout { get; set; } = DefaultReadTimeout;
+
+        public const int DefaultReadTimeout = 2000;
 
         public abstract int BytesToRead { get; }
         #endregion

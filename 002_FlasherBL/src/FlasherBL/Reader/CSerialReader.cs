@@ -23,6 +23,7 @@ namespace FlasherBL.Reader
 
         public override void Connect()
         {
+            ReadTimeout = DefaultReadTimeout;
             if (_port != null && _port.IsOpen)
             {
                 return;

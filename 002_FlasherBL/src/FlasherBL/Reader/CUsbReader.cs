@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using MadWizard.WinUSBNet;
 
@@ -36,16 +37,19 @@ namespace FlasherBL.Reader
         #region Methods
         public override void Connect()
         {
+            ReadTimeout = DefaultReadTimeout;
             if (_device != null)
             {
                 return;
             }
 #pragma warning disable CS0618 // Type or member is obsolete
-            // Name ends with "S/N: " and the serial number, so the device is found by that.
+            // Name ends with "S/N: " and the serial number as CUtils.GetAvailableUsbPorts shows it:
+            // without control characters and cut to its last 16, so the device is found by that.
             foreach (USBDeviceInfo info in USBDevice.GetDevices(ReaderGuid))
             {
                 USBDevice device = new USBDevice(info);
-                if (Name.Contains(device.Descriptor.SerialNumber))
+                string serial = new string(device.Descriptor.SerialNumber.Where(c => !char.IsControl(c)).ToArray());
+                if (Name.EndsWith(serial.Substring(Math.Max(0, serial.Length - 16))))
                 {
                     _device = device;
                     break;

@@ -158,10 +158,9 @@ namespace FlasherBL.SM6000
 
                 while (true)
                 {
+                    CheckForCancel();
                     try
                     {
-                        CheckForCancel();
-
                         ReportProgress(progress.Step(), string.Format("Waiting {0} seconds for firmware update completion ..",
                             timeoutSeconds));
 
@@ -183,7 +182,7 @@ namespace FlasherBL.SM6000
                         Reader.Disconnect();
 
                         // Post-decrement allows 21 failed attempts, from 20 down to 0, before
-                        // giving up. A cancel inside the try is also caught here.
+                        // giving up.
                         if (timeoutSeconds-- <= 0)
                         {
                             throw new Exception("No reader response received after firmware update.");

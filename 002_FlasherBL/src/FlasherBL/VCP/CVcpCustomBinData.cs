@@ -21,9 +21,9 @@ namespace FlasherBL.VCP
             CByteArray cbByteArray = new CByteArray(tagData);
             // The MAC sits at byte 88 here instead of 168, so plain data must be at least 104
             // bytes long.
-            sb.AppendFormat("VCP key hash:   {0}", cbByteArray.GetRange(0, 8).ToString());
-            sb.AppendFormat("Encrypted data: {0} ...", cbByteArray.GetRange(8, 20).ToString());
-            sb.AppendFormat("MAC:            {0}", cbByteArray.GetRange(88, 16).ToString());
+            sb.AppendFormat("VCP key hash:   {0}\r\n", cbByteArray.ToString(0, 8));
+            sb.AppendFormat("Encrypted data: {0} ...\r\n", cbByteArray.ToString(8, 20));
+            sb.AppendFormat("MAC:            {0}\r\n", cbByteArray.ToString(88, 16));
         }
 
         protected override void DecodeGetTagData(ref StringBuilder sb, byte[] tagData)

@@ -31,9 +31,9 @@ namespace FlasherBL.VCP
             CByteArray cbByteArray = new CByteArray(tagData);
             // The plain layout is 8 hash bytes, encrypted bytes from 8 on, and a 16-byte MAC at
             // 168. Only the first 20 encrypted bytes are shown.
-            sb.AppendFormat("VCP key hash:   {0}", cbByteArray.GetRange(0, 8).ToString());
-            sb.AppendFormat("Encrypted data: {0} ...", cbByteArray.GetRange(8, 20).ToString());
-            sb.AppendFormat("MAC:            {0}", cbByteArray.GetRange(168, 16).ToString());
+            sb.AppendFormat("VCP key hash:   {0}\r\n", cbByteArray.ToString(0, 8));
+            sb.AppendFormat("Encrypted data: {0} ...\r\n", cbByteArray.ToString(8, 20));
+            sb.AppendFormat("MAC:            {0}\r\n", cbByteArray.ToString(168, 16));
         }
 
         protected override void DecodeGetTagData(ref StringBuilder sb, byte[] tagData)

@@ -28,14 +28,16 @@ namespace FlasherGUI.Forms
             // The grid shows the logger's own list, so new entries appear without copying.
             bsLogger.DataSource = CLogger.Instance.LogList;
             // Handlers are attached before the saved states are applied so restored values reach
-            // the logger. A box whose saved value is false raises no event, because Checked
-            // already starts false.
+            // the logger.
             cbxShowInfo.CheckedChanged += new EventHandler(CheckedChanged);
             cbxShowFrames.CheckedChanged += new EventHandler(CheckedChanged);
             cbxShowRawData.CheckedChanged += new EventHandler(CheckedChanged);
             cbxShowFrames.Checked    = CSettings.Instance.ShowLoggedFrames;
             cbxShowRawData.Checked   = CSettings.Instance.ShowLoggedRawData;
             cbxShowInfo.Checked      = CSettings.Instance.ShowLoggedInfos;
+            // A box whose saved value is false raises no event, because Checked already starts
+            // false, so all three states are handed to the logger once more.
+            CheckedChanged(this, EventArgs.Empty);
         }
 
         private void FormLog_Load(object sender, EventArgs e)
