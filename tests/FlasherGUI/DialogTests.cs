@@ -150,6 +150,10 @@ namespace Tests.FlasherGUI
                 Assert.Equal(CKeyInfo.EType.AES128, form.KeyInfo.Type);
                 Assert.Equal(CKeyInfo.EKdf.ZENDENIX, form.KeyInfo.Kdf);
                 Assert.Equal(16, form.Key.Count);
+                Find<NumericUpDown>(form, "nudPlace").Text = "12";
+                // Under Mono a place typed over a committed one does not reach Value; the box's text is the place used
+                Find<NumericUpDown>(form, "nudPlace").Text = "9";
+                Assert.Equal(0x09, form.KeyInfo.Index);
             }
         }
 

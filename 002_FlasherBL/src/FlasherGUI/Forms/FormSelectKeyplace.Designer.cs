@@ -44,7 +44,6 @@ namespace FlasherGUI.Forms
             // 
             this.btnOK.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
             this.btnOK.BackColor = System.Drawing.SystemColors.Control;
-            this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnOK.Location = new System.Drawing.Point(389, 507);
             this.btnOK.Margin = new System.Windows.Forms.Padding(4);
             this.btnOK.Name = "btnOK";
@@ -74,7 +73,7 @@ namespace FlasherGUI.Forms
             this.nudKeyPlace.Size = new System.Drawing.Size(71, 22);
             this.nudKeyPlace.TabIndex = 1;
             this.nudKeyPlace.ValueChanged += new System.EventHandler(this.nudKeyPlace1_ValueChanged);
-            this.nudKeyPlace.KeyUp += new System.Windows.Forms.KeyEventHandler(this.nudKeyPlace1_KeyUp);
+            this.nudKeyPlace.TextChanged += new System.EventHandler(this.nudKeyPlace1_TextChanged);
             // 
             // cKeyInfoBindingSource
             // 

@@ -146,7 +146,7 @@ namespace FlasherGUI.Forms
         }
 
 
-        private void nudKeyPlace1_KeyUp(object sender, KeyEventArgs e)
+        private void nudKeyPlace1_TextChanged(object sender, EventArgs e)
         {
             UpdateGuiState();
         }
@@ -155,8 +155,9 @@ namespace FlasherGUI.Forms
         private void UpdateGuiState()
         {
             int address;
-            // Validate the typed text, not Value. On KeyUp the typed digits are not yet committed
-            // to Value, and Value is always inside the range anyway.
+            // Validate the typed text, not Value. On TextChanged the typed digits are not yet
+            // committed to Value (under Mono, digits typed over a selection never are), and Value
+            // is always inside the range anyway.
             bool parseOK = int.TryParse(nudKeyPlace.Text, out address) && address >= nudKeyPlace.Minimum &&
                 address <= nudKeyPlace.Maximum;
 
@@ -165,7 +166,7 @@ namespace FlasherGUI.Forms
                 tbxHexPlace.ForeColor = SystemColors.ControlText;
                 tbxHexPlace.Text = string.Format("0x{0:X2}", address);
                 // Valid because list position equals slot index. This shows the selected slot's
-                // storage type and row.
+                // storage type and row, and the binding sets Value to the typed place.
                 cKeyInfoBindingSource.Position = address;
                 nudKeyPlace.BackColor = System.Drawing.SystemColors.Window;
             }
@@ -184,10 +185,8 @@ namespace FlasherGUI.Forms
         {
             try
             {
-                // btnOK has DialogResult.OK set in the designer, which would close the dialog
-                // after this click. Reset it so every early return, failure or exception leaves
-                // the dialog open.
-                DialogResult = DialogResult.None;  // keep the dialog open unless the tag is accepted
+                // btnOK has no DialogResult in the designer, so every early return, failure or
+                // exception leaves the dialog open; only an accepted tag sets OK.
                 lblError.Text = String.Empty;
 
                 // If feature is enabled to select the key index, set the index in the tag command parameters

@@ -99,7 +99,6 @@ namespace FlasherGUI.Forms
 
         private void btnOK_Click(object sender, EventArgs e)
         {
-            DialogResult = DialogResult.None;
             byte place = (byte)nudPlace.Value;
             try
             {
@@ -195,7 +194,6 @@ namespace FlasherGUI.Forms
             lblError.Size = new Size(356, 30);
             // btnOK
             btnOK.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            btnOK.DialogResult = DialogResult.OK;
             btnOK.Location = new Point(103, 272);
             btnOK.Name = "btnOK";
             btnOK.Size = new Size(85, 26);

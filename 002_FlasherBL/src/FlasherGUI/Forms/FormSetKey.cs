@@ -73,11 +73,12 @@ namespace FlasherGUI.Forms
         }
 
         /// <summary>
-        /// The place, type and usage chosen.
+        /// The place, type and usage chosen. The place is the box's text: under Mono, Value
+        /// misses a place typed over the selected text.
         /// </summary>
         public CKeyInfo KeyInfo
         {
-            get { return new CKeyInfo((byte)SelectedType, (byte)((KeyValuePair<CKeyInfo.EKdf, string>)cbxKdf.SelectedItem).Key, (byte)nudPlace.Value); }
+            get { return new CKeyInfo((byte)SelectedType, (byte)((KeyValuePair<CKeyInfo.EKdf, string>)cbxKdf.SelectedItem).Key, byte.Parse(nudPlace.Text)); }
         }
 
         /// <summary>

@@ -379,6 +379,7 @@ namespace FlasherGUI.Forms {
             Fingerprint.Name = "Fingerprint";
             Fingerprint.ReadOnly = true;
             Fingerprint.ToolTipText = "Key fingerprint";
+            Fingerprint.Width = 130;
             // StorageType
             StorageType.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
             StorageType.DataPropertyName = "StorageType";

@@ -52,9 +52,8 @@ namespace FlasherGUI.Forms
             else
             {
                 lblError.Text = _tag.AcceptTagRspInfo;
-                // Overrides btnOK's DialogResult of OK so the dialog stays open after a rejected
-                // tag. Skip then closes it with Ignore.
-                DialogResult = DialogResult.None;
+                // btnOK has no DialogResult, so the dialog stays open after a rejected tag. Skip
+                // then closes it with Ignore.
                 btnIgnore.Visible = true;
                 btnIgnore.Select();
             }
@@ -113,7 +112,6 @@ namespace FlasherGUI.Forms
             // 
             btnOK.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             btnOK.BackColor = SystemColors.Control;
-            btnOK.DialogResult = DialogResult.OK;
             btnOK.Location = new Point(257, 132);
             btnOK.Margin = new Padding(4);
             btnOK.Name = "btnOK";

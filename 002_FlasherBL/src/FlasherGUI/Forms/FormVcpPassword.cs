@@ -60,7 +60,6 @@ namespace FlasherGUI.Forms
             else
             {
                 lblError.Text = _tag.AcceptTagRspInfo;
-                DialogResult = DialogResult.None;
                 btnOK.Text = "Retry";
                 btnIgnore.Visible = true;
                 tbxPassword.SelectAll();
@@ -102,7 +101,6 @@ namespace FlasherGUI.Forms
             lblError.Name = "lblError";
             lblError.Size = new Size(340, 30);
             // btnOK
-            btnOK.DialogResult = DialogResult.OK;
             btnOK.Location = new Point(87, 124);
             btnOK.Name = "btnOK";
             btnOK.Size = new Size(85, 26);
