@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -161,6 +162,32 @@ namespace Tests.FlasherGUI
             }
         }
 
+        /// <summary>
+        /// Chooses the stand-in's port, clicks Download and runs the window until the download
+        /// ends; returns the message boxes shown.
+        /// </summary>
+        private static List<string[]> DownloadThroughWindow(FormMain form, CReaderStandIn standIn)
+        {
+            form.Show();
+            ComboBox port = Find<ComboBox>(form, "cbxReaderComPort");
+            port.Items.Add(standIn.HostPort);
+            port.SelectedItem = standIn.HostPort;
+            Find<ComboBox>(form, "cbxBaudrate").SelectedItem = "115200";
+            Button download = Find<Button>(form, "btnStart");
+            var boxes = AnswerMessageBoxes(() =>
+            {
+                download.PerformClick();
+                Assert.Equal("Cancel", download.Text);
+                var sw = System.Diagnostics.Stopwatch.StartNew();
+                while (download.Text == "Cancel" && sw.ElapsedMilliseconds < 30000)
+                {
+                    Application.DoEvents();
+                }
+            });
+            Assert.Equal("Download", download.Text);
+            return boxes;
+        }
+
         [Fact]
         public void Download_RunsOnWorker_ReportsThroughTheWindow()
         {
@@ -168,26 +195,38 @@ namespace Tests.FlasherGUI
             using (var standIn = new CReaderStandIn("--hw-pid 4 --os-pid 4 --restart-ms 300"))
             using (var form = new FormMain(new[] { file }))
             {
-                form.Show();
-                ComboBox port = Find<ComboBox>(form, "cbxReaderComPort");
-                port.Items.Add(standIn.HostPort);
-                port.SelectedItem = standIn.HostPort;
-                Find<ComboBox>(form, "cbxBaudrate").SelectedItem = "115200";
-                Button download = Find<Button>(form, "btnStart");
-
-                var boxes = AnswerMessageBoxes(() =>
-                {
-                    download.PerformClick();
-                    Assert.Equal("Cancel", download.Text);
-                    var sw = System.Diagnostics.Stopwatch.StartNew();
-                    while (download.Text == "Cancel" && sw.ElapsedMilliseconds < 30000)
-                    {
-                        Application.DoEvents();
-                    }
-                });
-                Assert.Equal(new[] { "Download Done", "Download successfully completed" }, boxes.Single());
-                Assert.Equal("Download", download.Text);
+                Assert.Equal(new[] { "Download Done", "Download successfully completed" }, DownloadThroughWindow(form, standIn).Single());
                 Assert.Contains(CLogger.Instance.LogList, x => x.Type == CLogObject.EType.RX_FRAME_GOOD);
+            }
+        }
+
+        [Fact]
+        public void VcpDownload_RefusedPasswordKeepsItsDialog_RightOneIsAccepted()
+        {
+            string file = WriteFile("package.vcp", CTestFiles.Vcp(2, new[] { CTestFiles.Item(26, CTestFiles.Filled(16, 26), 1) }, true));
+            var refusals = new List<string>();
+            using (var standIn = new CReaderStandIn("--password secret"))
+            using (var form = new FormMain(new[] { file }))
+            using (var timer = new Timer { Interval = 50 })
+            {
+                // Types a wrong password into the dialog, then, once it shows the refusal, the right one
+                timer.Tick += (s, e) =>
+                {
+                    FormVcpPassword dialog = Application.OpenForms.OfType<FormVcpPassword>().SingleOrDefault();
+                    string refusal = dialog == null ? null : Find<Label>(dialog, "lblError").Text;
+                    if (dialog != null && refusals.Count < 2 && (refusals.Count == 0) == (refusal == string.Empty))
+                    {
+                        refusals.Add(refusal);
+                        Find<TextBox>(dialog, "tbxPassword").Text = refusals.Count == 1 ? "wrong" : "secret";
+                        Find<Button>(dialog, "btnOK").PerformClick();
+                    }
+                };
+                timer.Start();
+                Assert.Equal(new[] { "Download Done", "VCP download done" }, DownloadThroughWindow(form, standIn).Single());
+                Assert.Equal(2, refusals.Count);
+                Assert.NotEqual(string.Empty, refusals[1]);
+                Assert.Contains("VCP_ACCEPT_TAG: wrong password", standIn.Output);
+                Assert.Contains("VCP_ACCEPT_TAG: tag 26 accepted", standIn.Output);
             }
         }
 

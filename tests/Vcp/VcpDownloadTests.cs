@@ -77,20 +77,18 @@ namespace Tests.VcpPackages
             return tags.Select(x => Item(x.Tag, x.Value, 1)).ToArray();
         }
 
-        [Theory]
-        [InlineData(1, "secret", "VCP_ACCEPT_TAG: tag 7 accepted")]
-        [InlineData(2, "guess", "VCP_ACCEPT_TAG: wrong password")]
-        public void SimpleModeAcceptsTagsThroughTheirDialogs(byte platform, string password, string passwordLine)
+        [Fact]
+        public void SimpleModeAcceptsTagsThroughTheirDialogs()
         {
             using (CReaderStandIn standIn = new CReaderStandIn("--password secret --unknown-tags 41 --permission 2:0A0B"))
             {
-                byte[] vcp = Vcp(platform, Tags((7, Filled(16, 7)), (8, Filled(32, 0x88)), (33, new byte[] { 1, 2, 3, 4 }), (40, new byte[] { 0x40 }),
+                byte[] vcp = Vcp(1, Tags((7, Filled(16, 7)), (8, Filled(32, 0x88)), (33, new byte[] { 1, 2, 3, 4 }), (40, new byte[] { 0x40 }),
                     (41, new byte[] { 0x41 })), true);
-                var answers = new Dictionary<byte, byte[]> { { 7, Text(password) }, { 8, new byte[] { 4 } }, { 33, new byte[] { 0, 2 } }, { 40, new byte[] { 1 } } };
+                var answers = new Dictionary<byte, byte[]> { { 7, Text("secret") }, { 8, new byte[] { 4 } }, { 33, new byte[] { 0, 2 } }, { 40, new byte[] { 1 } } };
 
                 Assert.Equal((CFlasher.EResult.Ok, "VCP download done\r\nSkipped VCP tags unknown to the reader!\r\nSee the log file for details.",
                     "Password 7;KeyPlace 8 Empty;LcProjectIdPermissionPlace 33 0A-0B;GenericAccept 40;"), Download(standIn, vcp, answers));
-                Assert.Contains(passwordLine, standIn.Output);
+                Assert.Contains("VCP_ACCEPT_TAG: tag 7 accepted", standIn.Output);
                 Assert.Contains("Key place 0x04: type 10, kdf 0, 32 bytes stored", standIn.Output);
                 Assert.Contains("Permission place 0x02: LC project ID 01020304", standIn.Output);
                 Assert.Contains("VCP_ACCEPT_TAG: tag 40 accepted", standIn.Output);
