@@ -121,6 +121,7 @@ namespace Tests.FlasherGUI
                 // Under Mono a place typed over a committed one does not reach Value; the box's text is the place used
                 Find<NumericUpDown>(form, "nudPlace").Text = "9";
                 Assert.Equal(0x09, form.KeyInfo.Index);
+                Assert.Equal("0x09", Find<Label>(form, "lblHexPlace").Text);
             }
         }
 

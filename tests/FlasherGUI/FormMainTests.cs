@@ -230,6 +230,38 @@ namespace Tests.FlasherGUI
             }
         }
 
+        [Fact]
+        public void VcpDownload_TypedPermissionPlaceIsShownListedAndStored()
+        {
+            string file = WriteFile("package.vcp", CTestFiles.Vcp(2, new[] { CTestFiles.Item(33, new byte[] { 1, 2, 3, 4 }, 1) }, true));
+            string shown = null;
+            using (var standIn = new CReaderStandIn("--permission 0:0A0B"))
+            using (var form = new FormMain(new[] { file }))
+            using (var timer = new Timer { Interval = 50 })
+            {
+                // Reads the places, types place 2 over the selected text as under Mono, notes label and list, accepts; a dialog left open is closed
+                timer.Tick += (s, e) =>
+                {
+                    FormSelectPermissionPlace dialog = Application.OpenForms.OfType<FormSelectPermissionPlace>().SingleOrDefault();
+                    if (dialog != null && shown == null)
+                    {
+                        Find<Button>(dialog, "btnGetInfo").PerformClick();
+                        Find<NumericUpDown>(dialog, "nudPlace").Text = "2";
+                        shown = Label(dialog, "lblHexPlace") + " " + Find<ListView>(dialog, "lvPlaces").SelectedIndices[0];
+                        Find<Button>(dialog, "btnOK").PerformClick();
+                    }
+                    else if (dialog != null)
+                    {
+                        dialog.Close();
+                    }
+                };
+                timer.Start();
+                Assert.Equal(new[] { "Download Done", "VCP download done" }, DownloadThroughWindow(form, standIn).Single());
+                Assert.Equal("0x02 2", shown);
+                Assert.Contains("Permission place 0x02: LC project ID 01020304", standIn.Output);
+            }
+        }
+
         /// <summary>
         /// Opens a file the way the recent list does.
         /// </summary>

@@ -56,6 +56,16 @@ namespace FlasherGUI.Forms
             }
         }
 
+        // Under Mono a place typed over the selected text never reaches Value; the typed place sets it.
+        private void nudPlace_TextChanged(object sender, EventArgs e)
+        {
+            int place;
+            if (int.TryParse(nudPlace.Text, out place) && place >= nudPlace.Minimum && place <= nudPlace.Maximum)
+            {
+                nudPlace.Value = place;
+            }
+        }
+
         private void lvPlaces_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (lvPlaces.SelectedIndices.Count == 1)
@@ -162,6 +172,7 @@ namespace FlasherGUI.Forms
             nudPlace.Size = new Size(60, 20);
             nudPlace.TabIndex = 0;
             nudPlace.ValueChanged += new EventHandler(nudPlace_ValueChanged);
+            nudPlace.TextChanged += new EventHandler(nudPlace_TextChanged);
             // lblHexPlace
             lblHexPlace.AutoSize = true;
             lblHexPlace.Location = new Point(186, 52);

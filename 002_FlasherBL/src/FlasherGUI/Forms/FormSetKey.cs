@@ -117,7 +117,9 @@ namespace FlasherGUI.Forms
             {
                 return;
             }
-            lblHexPlace.Text = string.Format("0x{0:X2}", (int)nudPlace.Value);
+            // The place used is the box's text (see KeyInfo)
+            int place;
+            lblHexPlace.Text = int.TryParse(nudPlace.Text, out place) ? string.Format("0x{0:X2}", place) : string.Empty;
             int length;
             bool known = KeyLengths.TryGetValue(SelectedType, out length);
             lblKeyLength.Text = known ? string.Format("{0} bytes ({1} hex digits)", length, length * 2) : "hex digits";
@@ -164,6 +166,7 @@ namespace FlasherGUI.Forms
             nudPlace.Size = new Size(60, 20);
             nudPlace.TabIndex = 0;
             nudPlace.ValueChanged += new EventHandler(Input_Changed);
+            nudPlace.TextChanged += new EventHandler(Input_Changed);
             // lblHexPlace
             lblHexPlace.AutoSize = true;
             lblHexPlace.Location = new Point(156, 16);
