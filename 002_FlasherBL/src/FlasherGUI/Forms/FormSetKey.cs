@@ -165,7 +165,6 @@ namespace FlasherGUI.Forms
             nudPlace.Name = "nudPlace";
             nudPlace.Size = new Size(60, 20);
             nudPlace.TabIndex = 0;
-            nudPlace.ValueChanged += new EventHandler(Input_Changed);
             nudPlace.TextChanged += new EventHandler(Input_Changed);
             // lblHexPlace
             lblHexPlace.AutoSize = true;
