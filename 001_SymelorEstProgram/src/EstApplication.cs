@@ -171,11 +171,22 @@ namespace Symelor.Est.Program
                     // The "runas" verb asks Windows to start the installer elevated.
                     startInfo.Verb = "runas";
 
-                    var process = new Process { StartInfo = startInfo };
-                    process.Start();
-                    // Waits so the main window is created only after the elevated install has
-                    // finished.
-                    process.WaitForExit();
+                    using (var process = new Process { StartInfo = startInfo })
+                    {
+                        try
+                        {
+                            process.Start();
+                        }
+                        // 1223 (ERROR_CANCELLED): the elevation prompt was declined, so the plugin
+                        // stays uninstalled and the main window still opens.
+                        catch (System.ComponentModel.Win32Exception ex) when (ex.NativeErrorCode == 1223)
+                        {
+                            return;
+                        }
+                        // Waits so the main window is created only after the elevated install has
+                        // finished.
+                        process.WaitForExit();
+                    }
                 }
 
             }

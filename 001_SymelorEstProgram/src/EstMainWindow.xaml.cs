@@ -163,11 +163,21 @@ namespace Symelor.Est.Program
                 startInfo.Verb = "runas";
             }
 
-            var process = new System.Diagnostics.Process { StartInfo = startInfo };
-            process.Start();
+            using (var process = new System.Diagnostics.Process { StartInfo = startInfo })
+            {
+                try
+                {
+                    process.Start();
+                }
+                // 1223 (ERROR_CANCELLED): the elevation prompt was declined, so nothing was edited.
+                catch (System.ComponentModel.Win32Exception ex) when (ex.NativeErrorCode == 1223)
+                {
+                    return;
+                }
 
-            // Blocks this window until Notepad closes, then asks for a restart.
-            process.WaitForExit();
+                // Blocks this window until Notepad closes, then asks for a restart.
+                process.WaitForExit();
+            }
             System.Windows.MessageBox.Show(this, TranslationManager.Translate("RestartApplicationText"), TranslationManager.Translate("RestartApplicationTitle"), MessageBoxButton.OK);
         }
     }

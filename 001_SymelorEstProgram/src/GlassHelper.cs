@@ -53,6 +53,7 @@ namespace Symelor.Est.Program
                     // DPI a thickness of 10 becomes 15 pixels. Fractions are truncated.
                     float dpiX = (graphics.DpiX / 96);
                     float dpiY = (graphics.DpiY / 96);        
+                    graphics.Dispose();
                     
                     MARGINS margins = new MARGINS() 
                     { 
