@@ -19,11 +19,12 @@ namespace Tests.Reader
         private static readonly string ChipIdHex = BitConverter.ToString(ChipId).Replace("-", "");
 
         /// <summary>
-        /// SM-6000 image of 512 bytes for OS PID 9 on HW_PID 4, listing the stand-in's serial number.
+        /// SM-6000 image of 520 bytes (a shorter last block) for OS PID 9 on HW_PID 4, listing the
+        /// stand-in's serial number.
         /// </summary>
         private static byte[] Image6000()
         {
-            return CTestFiles.Image6000(4, 9, 0x01020304, 512, CTestFiles.Item(0x13, ChipId.Take(8).ToArray()));
+            return CTestFiles.Image6000(4, 9, 0x01020304, 520, CTestFiles.Item(0x13, ChipId.Take(8).ToArray()));
         }
 
         /// <summary>
@@ -59,7 +60,7 @@ namespace Tests.Reader
             using (CReaderStandIn standIn = new CReaderStandIn("--hw-pid 4 --os-pid 1 --chip-id", ChipIdHex))
             {
                 Assert.Equal((CFlasher.EResult.Ok, "Download successfully completed", "Firmware Download;"), Download(standIn, Image6000()));
-                Assert.Contains("SM-6000 image of 512 bytes installed, OS PID 0x09", standIn.Output);
+                Assert.Contains("SM-6000 image of 520 bytes installed, OS PID 0x09", standIn.Output);
                 Assert.Contains("APPL_STATE: state RUNNING", standIn.Output);
             }
         }
@@ -117,6 +118,23 @@ namespace Tests.Reader
                 Assert.Equal((CFlasher.EResult.Cancelled, "Firmware download cancelled"), (dl.Result, dl.Message));
                 Assert.Contains(done, standIn.Output);
                 Assert.DoesNotContain(notDone, standIn.Output);
+            }
+        }
+
+        [Fact]
+        public void Sm4000BlockWithoutAcknowledgeFailsDownload()
+        {
+            using (CReaderStandIn standIn = new CReaderStandIn("--bootloader --restart-ms 200 --target-id 8 --boot-version 0100",
+                "--min-app-version 00010000 --image-length 384"))
+            {
+                var dl = Download(standIn, CTestFiles.Image4000(false, 8), DialogResult.OK, (flasher, message) =>
+                {
+                    if (message == "Downloading block 1 ..")
+                    {
+                        standIn.StopReader();
+                    }
+                });
+                Assert.Equal((CFlasher.EResult.Error, "Bootloader acknowledge timed out"), (dl.Result, dl.Message));
             }
         }
 

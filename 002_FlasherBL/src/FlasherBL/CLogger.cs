@@ -42,11 +42,14 @@ namespace FlasherBL
         {
             get
             {
-                if (_instance == null)
+                lock (instanceLock)
                 {
-                    _instance = new CLogger();
+                    if (_instance == null)
+                    {
+                        _instance = new CLogger();
+                    }
+                    return _instance;
                 }
-                return _instance;
             }
         }
 

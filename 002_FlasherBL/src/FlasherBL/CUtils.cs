@@ -273,8 +273,8 @@ namespace FlasherBL
 
         /// <summary>
         /// Builds all four bytes least significant first, reverses them for big-endian, then
-        /// returns the last size bytes. In big-endian, 0x12345678 with size 2 gives {0x56, 0x78},
-        /// and the high bytes are dropped without error.
+        /// returns the size low bytes. In big-endian, 0x12345678 with size 2 gives {0x56, 0x78},
+        /// in little-endian {0x78, 0x56}, and the high bytes are dropped without error.
         /// </summary>
         internal static byte[] UIntToArray(uint ui, int size, bool bigEndian)
         {
@@ -292,7 +292,7 @@ namespace FlasherBL
             {
                 buffer.Reverse();
             }
-            return buffer.TrimRight(size);
+            return bigEndian ? buffer.TrimRight(size) : buffer.TrimLeft(size);
         }
 
         /// <summary>
@@ -522,7 +522,7 @@ namespace FlasherBL
         {
             // Both ends are included, so (1, 3) gives 01 02 03. A start greater than the end gives
             // an empty buffer.
-            for (Byte i = startValue; i <= endValue; ++i)
+            for (int i = startValue; i <= endValue; ++i)
             {
                 this.Add(i);
             }
@@ -822,7 +822,14 @@ namespace FlasherBL
 
         public int IndexOf(byte[] val)
         {
-            int pos = ToString().IndexOf(new CByteArray(val).ToString());
+            string text = ToString();
+            string pattern = new CByteArray(val).ToString();
+            int pos = text.IndexOf(pattern);
+            // A match at an odd character offset starts inside a byte, so the search goes on.
+            while (pos % 2 == 1)
+            {
+                pos = text.IndexOf(pattern, pos + 1);
+            }
             return pos >= 0 ? pos / 2 : pos;
         }
     }

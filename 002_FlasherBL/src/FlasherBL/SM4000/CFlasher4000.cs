@@ -191,9 +191,11 @@ namespace FlasherBL.SM4000
             // Finishes once less than 128 bytes remain, so a trailing partial block is never sent.
             // 'o' marks the final block.
             bool done = (bytesRemaining / 128 == 0);
-            // A timeout here returns false, which is not checked, so the missing ack does not stop
-            // the download.
-            WaitAcknowledge(done ? 'o' : 'n', 500); // Request more or finish download
+            // A missing ack stops the download.
+            if (!WaitAcknowledge(done ? 'o' : 'n', 500)) // Request more or finish download
+            {
+                throw new Exception("Bootloader acknowledge timed out");
+            }
 
             return done;
         }

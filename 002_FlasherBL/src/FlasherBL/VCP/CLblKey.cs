@@ -61,9 +61,8 @@ namespace FlasherBL.VCP
                     {
                         Algo = (EType)tagData[0];
                     }
-                    // This checks the usage byte against EType, not EKdf, so KDF is only set when
-                    // the value also exists in EType.
-                    if (Enum.IsDefined(typeof(EType), tagData[1]))
+                    // KDF is only set when the usage byte is a defined EKdf.
+                    if (Enum.IsDefined(typeof(EKdf), tagData[1]))
                     {
                         KDF = (EKdf)tagData[1];
                     }
@@ -72,15 +71,16 @@ namespace FlasherBL.VCP
                     break;
                 case (byte)ETag.LBL_STORE_USER_KEY_A4K:
                     // The A4K layout puts the label in bytes 0 and 1, so the tooltip drops the
-                    // mode byte. The accept length stays 2 from the constructor.
+                    // mode byte, and the accept data is the one key index byte.
                     AcceptTagCmdInfo.ToolTip = "Byte 1: Key index (0x00..0x87)\r\nWarning: Existing key on same index will be overwritten !";
+                    AcceptTagCmdInfo.MinDataLength = AcceptTagCmdInfo.MaxDataLength = 1;
                     LabelStr = new CByteArray(tagData, 0, 2).ToString();
                     if (Enum.IsDefined(typeof(EType), tagData[2]))
                     {
                         Algo = (EType)tagData[2];
                     }
-                    // Same EType check as above, applied to the usage byte at index 3.
-                    if (Enum.IsDefined(typeof(EType), tagData[3]))
+                    // Same EKdf check as above, applied to the usage byte at index 3.
+                    if (Enum.IsDefined(typeof(EKdf), tagData[3]))
                     {
                         KDF = (EKdf)tagData[3];
                     }

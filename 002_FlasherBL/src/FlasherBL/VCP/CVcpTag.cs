@@ -139,11 +139,15 @@ namespace FlasherBL.VCP
             sb.AppendFormat("Status:        0x{0:X2} ({1})\r\n", asw.Status, asw.StatusName);
             sb.AppendFormat("VCP key index: {0}\r\n", asw.KeyPlace);
             this.Label = asw.Label;
-            // A negative label means none was returned, and LabelStr then keeps its previous text.
+            // A negative label means none was returned, and LabelStr then shows none.
             if (asw.Label >= 0)
             {
                 LabelStr = String.Format("0x{0:X4}", asw.Label);
                 sb.AppendFormat("Label:         {0}\r\n", LabelStr);
+            }
+            else
+            {
+                LabelStr = "None";
             }
 
             this.GetTagData = new CByteArray(asw.TagData);

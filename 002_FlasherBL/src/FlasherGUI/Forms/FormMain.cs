@@ -307,6 +307,8 @@ namespace FlasherGUI.Forms
             {
                 // To support legacy settings, select CUsbReader class
                 _reader = new CUsbReader();
+                // A reader without a matching serial number shows no device info.
+                toolTipReader.SetToolTip(pbxRdrInfo, string.Empty);
                 if ((_usbInfo.UsbSerialNumbers.Count > 0) && _usbInfo.UsbSerialNumbers.Any(s => cbxReaderUsbPort.Text.Contains(s)))
                 {
                     // The index into UsbDeviceInfo relies on GetAvailableUsbFtdiPorts adding the
@@ -720,7 +722,11 @@ namespace FlasherGUI.Forms
         /// </summary>
         private void ShowExpandedText(Control ctrl)
         {
-            SizeF stringSize = ctrl.CreateGraphics().MeasureString(ctrl.Text, ctrl.Font);
+            SizeF stringSize;
+            using (Graphics graphics = ctrl.CreateGraphics())
+            {
+                stringSize = graphics.MeasureString(ctrl.Text, ctrl.Font);
+            }
 
             // A tooltip with the full text is set only when the label is too narrow to show it.
             if (ctrl.Size.Width < stringSize.Width)
@@ -879,8 +885,9 @@ namespace FlasherGUI.Forms
                 FormReaderInfo form = new FormReaderInfo(_reader);
                 form.ShowDialog();
             }
-            catch
+            catch (Exception ex)
             {
+                FlexibleMessageBox.Show(this, ex.Message, "Reader Info Error", MessageBoxButtons.OK, FlexibleMessageBox.Icon.Error);
             }
         }
     }

@@ -142,12 +142,13 @@ namespace FlasherGUI.Forms {
                     key = (FlasherBL.VCP.CKeyInfo)dataGridView1.Rows[index].DataBoundItem;
                 }
                 // open settings for key binding
-                FormSetKey fSetKey = new FormSetKey(key);
-                if (fSetKey.ShowDialog() == DialogResult.OK) {
-                    // set the new key
-                    using (new CursorWait()) {
-                        _keyStore.SetKey(_reader, fSetKey.KeyInfo, fSetKey.Key.ToArray());
-                        ApplyFilter();
+                using (FormSetKey fSetKey = new FormSetKey(key)) {
+                    if (fSetKey.ShowDialog() == DialogResult.OK) {
+                        // set the new key
+                        using (new CursorWait()) {
+                            _keyStore.SetKey(_reader, fSetKey.KeyInfo, fSetKey.Key.ToArray());
+                            ApplyFilter();
+                        }
                     }
                 }
             } catch (Exception ex) {
