@@ -29,9 +29,9 @@ namespace FlasherBL
             }
             // percent 50 with 4 steps gives a step size of 12.5, and Current reads 37 after three
             // steps. Zero steps makes the step size infinite, so the first Step jumps to 100.
-            _stepSize = (float)percent / (float)steps;
+            _stepSize = (float)percent / steps;
             _current = 0F;
-            _end = (float)percent;
+            _end = percent;
         }
 
         public void Resize(Int32 percent, Int32 steps)
@@ -40,8 +40,8 @@ namespace FlasherBL
             {
                 // Spreads the percentage still remaining to the new end over the given number of
                 // steps, counted from the current position.
-                _stepSize = (float)(percent - _current) / (float)steps;
-                _end = (float)percent;
+                _stepSize = (float)(percent - _current) / steps;
+                _end = percent;
             }
             else
             {

@@ -147,20 +147,20 @@ namespace FlasherBL
                 if (ftdiDeviceCount > 0)
                 {
                     // Allocate storage for device info list
-                    FTDI.FT_DEVICE_INFO_NODE[] ftdiDing = new FTDI.FT_DEVICE_INFO_NODE[ftdiDeviceCount];
+                    FTDI.FT_DEVICE_INFO_NODE[] ftdiDeviceList = new FTDI.FT_DEVICE_INFO_NODE[ftdiDeviceCount];
 
                     // Populate our device info list
-                    ftStatus = ftdi.GetDeviceList(ftdiDing);
+                    ftStatus = ftdi.GetDeviceList(ftdiDeviceList);
 
                     if (ftStatus == FTDI.FT_STATUS.FT_OK)
                     {
-                        foreach (FTDI.FT_DEVICE_INFO_NODE ding in ftdiDing)
+                        foreach (FTDI.FT_DEVICE_INFO_NODE deviceNode in ftdiDeviceList)
                         {
                             // Entries with an empty description or serial number are left out, so
                             // no unlabelled port is offered.
-                            if ((ding.Description != "") && (ding.SerialNumber != ""))
+                            if ((deviceNode.Description != "") && (deviceNode.SerialNumber != ""))
                             {
-                                string portString = "FTDI: " + ding.Description + ", S/N: " + ding.SerialNumber;
+                                string portString = "FTDI: " + deviceNode.Description + ", S/N: " + deviceNode.SerialNumber;
                                 availableFtdiPorts.Add(portString);
                             }
                         }
@@ -180,16 +180,12 @@ namespace FlasherBL
         /// </summary>
         internal static byte HexToBcd(byte val)
         {
-            int ret;
-
             if (val > 99)
             {
                 throw new ArgumentException("Unable to convert to BCD");
             }
 
-            ret = (val / 10 << 4) | (val % 10);
-
-            return (byte)ret;
+            return (byte)((val / 10 << 4) | (val % 10));
         }
 
         internal static byte[] VersionStringToBCD(string strVersion)
@@ -780,12 +776,12 @@ namespace FlasherBL
             {
                 throw new ArgumentException("arguments must have same size");
             }
-            CByteArray resutl = new CByteArray(a);
-            for (int i = 0; i < resutl.Count; ++i)
+            CByteArray result = new CByteArray(a);
+            for (int i = 0; i < result.Count; ++i)
             {
-                resutl[i] ^= b[i];
+                result[i] ^= b[i];
             }
-            return resutl;
+            return result;
         }
 
         //binary invert

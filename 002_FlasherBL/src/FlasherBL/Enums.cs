@@ -50,9 +50,9 @@ namespace FlasherBL
 
         static public String[] GetDescriptiveNames(Type type)
         {
-            Array enumerator = Enum.GetValues(type);
-            List<String> names = new List<String>(enumerator.Length);
-            foreach (Enum value in enumerator)
+            Array values = Enum.GetValues(type);
+            List<String> names = new List<String>(values.Length);
+            foreach (Enum value in values)
             {
                 names.Add(GetDescription(value));
             }

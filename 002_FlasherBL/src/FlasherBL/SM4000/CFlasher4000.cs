@@ -49,7 +49,7 @@ namespace FlasherBL.SM4000
                 if (fw.FirmwareImageType == CFlasherFile4000.EImageType.APPL)
                 {
                     // A TargetID of 0xFF accepts any reader.
-                    if (fw.TargetID != 0xFF && fw.TargetID != ident.Id)
+                    if (fw.TargetID != (byte)CFlasherFile4000.ETargetID.Any_Target && fw.TargetID != ident.Id)
                     {
                         string idStr = ident.Id.ToString();
                         if (Enum.IsDefined(typeof(CFlasherFile4000.ETargetID), ident.Id))
@@ -93,10 +93,10 @@ namespace FlasherBL.SM4000
 
                 // The block count matches the loop in DownloadBlock, which stops once less than
                 // one full block remains.
-                progress.Resize(100, fw.FirwmareImage.Length / 128);
+                progress.Resize(100, fw.FirmwareImage.Length / 128);
                 ReportProgress(progress.Step(), "Start firmware download ..");
                 int block = 1;
-                while (!DownloadBlock(fw.FirwmareImage))
+                while (!DownloadBlock(fw.FirmwareImage))
                 {
                     ReportProgress(progress.Step(), "Downloading block " + block.ToString() + " ..");
                     CheckForCancel();
@@ -276,7 +276,7 @@ namespace FlasherBL.SM4000
                 // Received bytes build up across calls, because the ident may arrive in pieces.
                 _data += data;
 
-                int index = _data.FindIndex(a => a == 0x01);
+                int index = _data.FindIndex(a => a == (byte)ETag.ID);
                 if (index < 0)
                 {
                     index = _data.Length;
@@ -285,16 +285,15 @@ namespace FlasherBL.SM4000
                 // 0x01 present, everything is dropped.
                 _data.TrimLeft(index);
 
-                index = _data.FindIndex(a => a == 0xFF);
+                index = _data.FindIndex(a => a == (byte)ETag.END);
                 if (index < 0 || _data.Length < 14)
                 {
                     return;
                 }
 
-                const byte len = 13;
                 // Expected 14-byte frame: 01 01 id 00 02 boot(2) 02 04 minapp(4) FF.
-                if (_data[1] != 0x01 || _data[3] != 0x00 || _data[4] != 0x02 ||
-                    _data[7] != 0x02 || _data[8] != 0x04 || _data[len] != 0xFF)
+                if (_data[1] != 0x01 || _data[3] != (byte)ETag.V_BOOT || _data[4] != 0x02 ||
+                    _data[7] != (byte)ETag.V_MINAPP || _data[8] != 0x04 || _data[13] != (byte)ETag.END)
                 {
                     throw new ArgumentOutOfRangeException("Invalid Bootloader Ident");
                 }

@@ -59,7 +59,7 @@ namespace FlasherBL.SM4000
                 return CUtils.VersionUIntToString(MinAppVersion, 4, true);
             }
         }
-        public byte[] FirwmareImage { get; private set; }
+        public byte[] FirmwareImage { get; private set; }
         public EImageType FirmwareImageType { get; private set; }
         public byte TargetID { get; private set; }
 
@@ -123,7 +123,7 @@ namespace FlasherBL.SM4000
                 listItems = tlvFlasher.CheckGetItems(102, 1, 1, 384, 8448, false);
             }
             // listItems always holds one item here, from whichever branch ran.
-            FirwmareImage = listItems[0].Value.ToArray();
+            FirmwareImage = listItems[0].Value.ToArray();
         }
 
         public override string GetDetailedInfo()

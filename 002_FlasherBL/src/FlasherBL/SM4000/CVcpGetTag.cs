@@ -35,7 +35,7 @@ namespace FlasherBL.SM4000
 
         public CVcpGetTag(Reader.CReaderBase reader, uint tagIndex) : base(reader)
         {
-            this.Command = new Reader.CCmdFrame(0x44, CUtils.UIntToArray(tagIndex, 2, true));
+            this.Command = new Reader.CCmdFrame((byte)ECmd.VCP_GET_TAG, CUtils.UIntToArray(tagIndex, 2, true));
         }
 
         /// <summary>

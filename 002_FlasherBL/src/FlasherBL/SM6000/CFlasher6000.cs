@@ -125,17 +125,16 @@ namespace FlasherBL.SM6000
                 // A trailing partial block is sent as a shorter last block, so an image of 1000
                 // bytes sends 8 blocks, the last of 104 bytes. The file loader requires at least
                 // 384 bytes, so there is always a block to send.
-                int blocks = (fw.FirwmareImage.Length + 127) / 128;
+                int blocks = (fw.FirmwareImage.Length + 127) / 128;
                 progress.Resize(80, blocks);
                 for (int block = 0; block < blocks; block++)
                 {
                     CheckForCancel();
                     ReportProgress(progress.Step(), "Downloading block " + (block + 1).ToString() + " ..");
-                    byte[] data = new CByteArray(fw.FirwmareImage).GetRange(block * 128, Math.Min(128, fw.FirwmareImage.Length - block * 128));
+                    byte[] data = new CByteArray(fw.FirmwareImage).GetRange(block * 128, Math.Min(128, fw.FirmwareImage.Length - block * 128));
                     // Only the final block is flagged, so the reader knows when the image is
                     // complete.
-                    CSwdlData cmd = new CSwdlData(Reader, data, block == (blocks - 1));
-                    cmd.TxRx();
+                    new CSwdlData(Reader, data, block == (blocks - 1)).TxRx();
                 }
                 DateTime dlFinished = DateTime.Now;
                 TimeSpan dlElapsed = dlFinished - dlStarted;

@@ -37,7 +37,7 @@ namespace FlasherBL.SM6000
             get; private set;
         }
 
-        public byte[] FirwmareImage
+        public byte[] FirmwareImage
         {
             get; private set;
         }
@@ -53,7 +53,7 @@ namespace FlasherBL.SM6000
             {
                 // Types 2 and 3 are the "CC only" images in EImageType; they carry no OS PID or
                 // version that must be checked.
-                return DLImageVersion == 2 || DLImageVersion == 3;
+                return DLImageVersion == (byte)EImageType.DLIV2 || DLImageVersion == (byte)EImageType.DLIV3;
             }
         }
 
@@ -177,7 +177,7 @@ namespace FlasherBL.SM6000
 
             // The image payload is 384 to 524800 bytes long.
             tlvItems = _tlvItems.CheckGetItems(0x15, 1, 1, 384, 524800, false); // Firmware Image
-            FirwmareImage = tlvItems[0].Value.ToArray();
+            FirmwareImage = tlvItems[0].Value.ToArray();
 
             MinTargetOsVersion = 0;
             // When tag 0x17 is absent the value stays 0, and 0 means there is no minimum.
