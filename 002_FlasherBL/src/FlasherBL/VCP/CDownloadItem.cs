@@ -64,7 +64,7 @@ namespace FlasherBL.VCP
             StringBuilder sb = new StringBuilder();
             imageText.ForEach(delegate (CVcpUtf8 x) { sb.Append(x.Value); });
             this.TagIndex = tagIndex;
-            //make block data a multile of 16 as required for download
+            //make block data a multiple of 16 as required for download
             int remainder = 0;
             if (imageMeta.ImageSize % 16 != 0)
             {
@@ -91,14 +91,14 @@ namespace FlasherBL.VCP
             {
                 throw new Exception(String.Format("Item size is not a multiple of {0} bytes", alignment));
             }
-            int addmulc = 0;
-            int fixsize = Data.Length % blockSize;
-            if (fixsize != 0)
+            int partialBlockCount = 0;
+            int lastBlockSize = Data.Length % blockSize;
+            if (lastBlockSize != 0)
             {
-                addmulc = 1;
+                partialBlockCount = 1;
             }
             // The value passed here is only the starting list capacity.
-            List<byte[]> list = new List<byte[]>(Data.Length / blockSize + addmulc);
+            List<byte[]> list = new List<byte[]>(Data.Length / blockSize + partialBlockCount);
             for (int i = 0; i < Data.Length; i = i + blockSize)
             {
                 if ((i + blockSize) <= Data.Length)
@@ -107,7 +107,7 @@ namespace FlasherBL.VCP
                 }
                 else
                 {
-                    list.Add(Data.GetRange(i, fixsize));
+                    list.Add(Data.GetRange(i, lastBlockSize));
                 }
             }
             return list;

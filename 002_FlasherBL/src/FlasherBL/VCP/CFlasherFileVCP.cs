@@ -23,8 +23,7 @@ namespace FlasherBL.VCP
         public CFlasherFileVCP(string fileName) : base(fileName, 5000000, ".vcp")
         {
             byte[] data = File.ReadAllBytes(fileName);
-            // The 28 is passed to CTlv as it stands.
-            CTlv tlvVcp = new CTlv(data, CTlv.ELenWidth.ONE_BYTE, 28);
+            CTlv tlvVcp = new CTlv(data, CTlv.ELenWidth.ONE_BYTE, (int)ETag.MAC_CHECK_AND_TLV_END);
             // Exactly one designator tag is required, 5 bytes long: 3 bytes "VCP", then the
             // version byte and the platform byte.
             var tagItems = tlvVcp.CheckGetItems(1, 1, 1, 5, 5, false);
@@ -51,7 +50,7 @@ namespace FlasherBL.VCP
             //convert TLVs to VCP tags 
             VcpTags = CVcpTagCreator.Instance.Convert(tlvVcp);
             // When a tag with ID 6 exists, its text replaces the platform description.
-            CVcpTag t = VcpTags.Find(x => x.ID == 6);
+            CVcpTag t = VcpTags.Find(x => x.ID == (byte)ETag.DESCRIPTION);
             if (t != null)
             {
                 this.Description = t.Value;
@@ -85,21 +84,21 @@ namespace FlasherBL.VCP
         /// Finds all the images for download.
         /// IMAGE_META or CUSTOM_BIN_DATA_META must appear prior to an image.
         /// </summary>
-        /// <param name="vcpStream">byte array contaning the complete VCP file data</param>
+        /// <param name="vcpStream">byte array containing the complete VCP file data</param>
         private void FindAllDownloadItems(byte[] vcpStream)
         {
             itemList = new List<CDownloadItem>();
             // Each image (tag 29 or 37) takes its meta tag and text tags only from the range
             // between the previous image and itself. begin moves past each image, so a meta tag is
             // never shared between two images.
-            var items = VcpTags.FindAll(x => x.ID == 29 || x.ID == 37);
+            var items = VcpTags.FindAll(x => x.ID == (byte)ETag.LBL_FWDL_IMAGE || x.ID == (byte)ETag.DL_CUSTOM_BIN_DATA);
             int begin = 0;
             foreach (CVcpTag image in items)
             {
                 ETag exp_meta_tag;
                 CVcpImageMeta meta = null;
                 CVcpCustomBinDataMeta metaBinData = null;
-                if (image.ID == 29)
+                if (image.ID == (byte)ETag.LBL_FWDL_IMAGE)
                 {
                     exp_meta_tag = ETag.FWDL_IMAGE_META;
                     // Find returns the first match, so if two meta tags are in the range, the
@@ -122,8 +121,8 @@ namespace FlasherBL.VCP
 
                 // Text tags (ID 31) in the range are joined to form the item description. If the
                 // range has none, the description is empty.
-                List<CVcpUtf8> text = VcpTags.FindAll(x => x.ID == 31 && x.Index >= begin && x.Index < image.Index).ConvertAll(x => (CVcpUtf8)x);
-                if (image.ID == 29)
+                List<CVcpUtf8> text = VcpTags.FindAll(x => x.ID == (byte)ETag.DL_OBJECT_DESCRIPTION && x.Index >= begin && x.Index < image.Index).ConvertAll(x => (CVcpUtf8)x);
+                if (image.ID == (byte)ETag.LBL_FWDL_IMAGE)
                 {
                     itemList.Add(new CDownloadItem(meta, text, new CByteArray(vcpStream), image.Index));
                 }

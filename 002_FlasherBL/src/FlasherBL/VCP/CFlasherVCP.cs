@@ -92,9 +92,9 @@ namespace FlasherBL.VCP
                     DoDetailedDownload(fileVcp.VcpTags);
                 }
 
-                // Firmware is flashed only when exactly one image tag (ID 0x1d) reports an OK
+                // Firmware is flashed only when exactly one image tag (LBL_FWDL_IMAGE) reports an OK
                 // accept status; zero or several accepted tags skip the flash.
-                List<CVcpTag> acceptedImages = fileVcp.VcpTags.FindAll(x => x.ID == 0x1d && x.IsAcceptTagStatusOK);
+                List<CVcpTag> acceptedImages = fileVcp.VcpTags.FindAll(x => x.ID == (byte)ETag.LBL_FWDL_IMAGE && x.IsAcceptTagStatusOK);
                 if (acceptedImages.Count == 1)
                 {
                     CDownloadItem image = fileVcp.itemList.Find(x => x.TagIndex == acceptedImages[0].Index);
@@ -107,9 +107,9 @@ namespace FlasherBL.VCP
                         completionMessage = "VCP and firmware image successfully downloaded.\r\nPlease wait some seconds until reader has updated.";
                     }
                 }
-                // The same rule applies to custom binary data tags (ID 0x25), which are sent in
+                // The same rule applies to custom binary data tags (DL_CUSTOM_BIN_DATA), which are sent in
                 // blocks of 0xC0 bytes.
-                acceptedImages = fileVcp.VcpTags.FindAll(x => x.ID == 0x25 && x.IsAcceptTagStatusOK);
+                acceptedImages = fileVcp.VcpTags.FindAll(x => x.ID == (byte)ETag.DL_CUSTOM_BIN_DATA && x.IsAcceptTagStatusOK);
                 if (acceptedImages.Count == 1)
                 {
                     CDownloadItem image = fileVcp.itemList.Find(x => x.TagIndex == acceptedImages[0].Index);
@@ -160,7 +160,7 @@ namespace FlasherBL.VCP
                 loadSlice = CVcpLoadParse.EType.NEXT_HOST_SLICE;
                 // Tags 5 and 28 may get status 0x85 after their key was removed; the operator
                 // chooses whether to ignore it or abort.
-                if (vcpTag.ID == 5 || vcpTag.ID == 28)
+                if (vcpTag.ID == (byte)ETag.MAC_CHECK || vcpTag.ID == (byte)ETag.MAC_CHECK_AND_TLV_END)
                 {
                     if (loadParseCmd.TxRx(0x83, 0x84, 0x85, 0x86, 0x89) == 0x85)
                     {
@@ -187,7 +187,7 @@ namespace FlasherBL.VCP
                 else
                 {
                     //Tags 34 and 35 are only accepted when reader chip ID and chip ID from file are equal!
-                    if ((vcpTag.ID == 34 || vcpTag.ID == 35) &&
+                    if ((vcpTag.ID == (byte)ETag.REMOVE_VCP_KEY_RESTRICTED || vcpTag.ID == (byte)ETag.SET_MIFARE_FLAG_RESTRICTED) &&
                         !readerChipId.Equals(vcpTag.GetTagData))
                     {
                         ReportProgress(_prog.Current, string.Format("Accept VCP tag {0} ({1}) skipped: chip ID mismatch", vcpTag.ID, vcpTag.Name));
@@ -203,7 +203,7 @@ namespace FlasherBL.VCP
                             switch (vcpTag.ID)
                             {
                                 // reader removes all keys with accept parameter 1, ignores it other than that.
-                                case 34:
+                                case (byte)ETag.REMOVE_VCP_KEY_RESTRICTED:
                                     // A result of 1 continues with the next tag. Any other result
                                     // means all keys were removed, so the download ends here and
                                     // no further tags are loaded.
@@ -219,27 +219,27 @@ namespace FlasherBL.VCP
                                         return unknownTagFound;
                                     }
 
-                                case 7:
-                                case 26:
+                                case (byte)ETag.PASSWORD:
+                                case (byte)ETag.LBL_PASSWORD:
                                     queryResult = QueryAcceptTag(EAcceptTagType.Password, vcpTag);
                                     break;
 
-                                case 8:
-                                case 9:
-                                case 10:
-                                case 14:
-                                case 15:
-                                case 17:
-                                case 18:
-                                case 19:
-                                case 22:
-                                case 23:
-                                case 24:
-                                case 25:
-                                case 36:
+                                case CConfigAppCmd.TAG_USERVCP_READER:
+                                case CConfigAppCmd.TAG_USERVCP_PICOPASS:
+                                case CConfigAppCmd.TAG_USERVCP_ISO14443A:
+                                case CConfigAppCmd.TAG_MOBILE_KEYSET:
+                                case CConfigAppCmd.TAG_DELETE_MOBILE_KEYSET:
+                                case CConfigAppCmd.TAG_USERVCP_MAD_KEY_SET:
+                                case CConfigAppCmd.TAG_USERVCP_MAD_KEY_SET_UID:
+                                case CConfigAppCmd.TAG_USERVCP_MAD_KEY_SET_WITH_CHALLENGE:
+                                case CConfigAppCmd.TAG_2ND_GEN_MOBILE_KEYSET:
+                                case CConfigAppCmd.TAG_DELETE_2ND_GEN_MOBILE_KEYSET:
+                                case CConfigAppCmd.TAG_2ND_GEN_USER_KEY:
+                                case CConfigAppCmd.TAG_LC_MESSAGE_KEY:
+                                case CConfigAppCmd.TAG_2ND_GEN_USER_TXPK:
                                     queryResult = QueryAcceptTag(EAcceptTagType.KeyPlace, vcpTag);
                                     break;
-                                case 33:
+                                case (byte)ETag.LBL_LC_PROJ_ID_PERM:
                                     queryResult = QueryAcceptTag(EAcceptTagType.LcProjectIdPermissionPlace, vcpTag);
                                     break;
 
@@ -369,22 +369,22 @@ namespace FlasherBL.VCP
 
             // Version 3 images are checked against the downloaded OS PID; older ones against the
             // chip hardware PID.
-            var pidToCeck = (byte)getinfo.ChipPid;
+            var pidToCheck = getinfo.ChipPid;
             if (image.DLImageVersion == 3)
-                pidToCeck = (byte)getinfo.DownloadedPid;
+                pidToCheck = getinfo.DownloadedPid;
 
             ReportProgress(_prog.Step(), "Verifying target product ID ..");
-            if (!image.AllowedTargetIDs.Exists(a => a == pidToCeck))
+            if (!image.AllowedTargetIDs.Exists(a => a == pidToCheck))
             {
                 if (image.DLImageVersion == 3)
                 {
                     throw new Exception(string.Format("Product mismatch. Download not possible to target OS_PID {0}.",
-                    CEnumUtils.GetDescription((typeof(CFlasherFile6000.EOsPid)), (byte)getinfo.DownloadedPid)));
+                    CEnumUtils.GetDescription((typeof(CFlasherFile6000.EOsPid)), getinfo.DownloadedPid)));
                 }
                 else
                 {
                     throw new Exception(string.Format("Product mismatch. Download not possible to target HW_PID {0}.",
-                        CEnumUtils.GetDescription((typeof(CFlasherFile6000.EHwPid)), (byte)getinfo.ChipPid)));
+                        CEnumUtils.GetDescription((typeof(CFlasherFile6000.EHwPid)), getinfo.ChipPid)));
                 }
             }
 
@@ -399,8 +399,8 @@ namespace FlasherBL.VCP
             if (image.IgnoreProductID == false && image.ImageOsPID != getinfo.DownloadedPid)
             {
                 if (QueryUser(string.Format("Downloading will change the OS product ID from {0} to {1}.\n\n",
-                    CEnumUtils.GetDescription(typeof(CFlasherFile6000.EOsPid), (byte)getinfo.DownloadedPid),
-                    CEnumUtils.GetDescription(typeof(CFlasherFile6000.EOsPid), (byte)image.ImageOsPID)) +
+                    CEnumUtils.GetDescription(typeof(CFlasherFile6000.EOsPid), getinfo.DownloadedPid),
+                    CEnumUtils.GetDescription(typeof(CFlasherFile6000.EOsPid), image.ImageOsPID)) +
                     "Proceed with download?", "Firmware Download",
                     MessageBoxButtons.OKCancel, MessageBoxIcon.Information) != DialogResult.OK)
                 {
