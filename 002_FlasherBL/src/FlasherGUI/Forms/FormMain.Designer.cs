@@ -123,7 +123,7 @@ namespace FlasherGUI.Forms
             this.lblFtdiDriverMissing.Size = new System.Drawing.Size(23, 18);
             this.lblFtdiDriverMissing.TabIndex = 20;
             this.lblFtdiDriverMissing.Text = "(!)";
-            this.toolTip1.SetToolTip(this.lblFtdiDriverMissing, "FTDI USB devices cannot be found due to missing FTDI driver.\r\nPlease install FDXX" +
+            this.toolTip1.SetToolTip(this.lblFtdiDriverMissing, "FTDI USB devices cannot be found due to missing FTDI driver.\r\nPlease install D2XX" +
                     " driver from https://ftdichip.com/drivers/d2xx-drivers/");
             this.lblFtdiDriverMissing.Visible = false;
             // 

@@ -667,7 +667,7 @@ namespace FlasherGUI.Forms
         {
             try
             {
-                using (var cc = new CursorWait())
+                using (new CursorWait())
                 {
                     // Evaluate file
                     _flasher = CFlasherFactory.Instance.GetFlasher(fileName);

@@ -30,7 +30,7 @@ namespace FlasherGUI.Forms
             this.TypeString = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.KdfString = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.StorageType = new System.Windows.Forms.DataGridViewTextBoxColumn();
-            this.tbxHexPlace = new System.Windows.Forms.Label();
+            this.lblHexPlace = new System.Windows.Forms.Label();
             this.lblStorageType = new System.Windows.Forms.Label();
             this.cbxEnableKeyIndexSelection = new System.Windows.Forms.CheckBox();
             this.gbxSelectKeyIndex = new System.Windows.Forms.GroupBox();
@@ -72,8 +72,8 @@ namespace FlasherGUI.Forms
             this.nudKeyPlace.Name = "nudKeyPlace";
             this.nudKeyPlace.Size = new System.Drawing.Size(71, 22);
             this.nudKeyPlace.TabIndex = 1;
-            this.nudKeyPlace.ValueChanged += new System.EventHandler(this.nudKeyPlace1_ValueChanged);
-            this.nudKeyPlace.TextChanged += new System.EventHandler(this.nudKeyPlace1_TextChanged);
+            this.nudKeyPlace.ValueChanged += new System.EventHandler(this.nudKeyPlace_ValueChanged);
+            this.nudKeyPlace.TextChanged += new System.EventHandler(this.nudKeyPlace_TextChanged);
             // 
             // cKeyInfoBindingSource
             // 
@@ -207,15 +207,15 @@ namespace FlasherGUI.Forms
             this.StorageType.Name = "StorageType";
             this.StorageType.ReadOnly = true;
             // 
-            // tbxHexPlace
+            // lblHexPlace
             // 
-            this.tbxHexPlace.Location = new System.Drawing.Point(173, 22);
-            this.tbxHexPlace.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
-            this.tbxHexPlace.Name = "tbxHexPlace";
-            this.tbxHexPlace.Size = new System.Drawing.Size(52, 22);
-            this.tbxHexPlace.TabIndex = 2;
-            this.tbxHexPlace.Text = "Hex";
-            this.tbxHexPlace.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.lblHexPlace.Location = new System.Drawing.Point(173, 22);
+            this.lblHexPlace.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
+            this.lblHexPlace.Name = "lblHexPlace";
+            this.lblHexPlace.Size = new System.Drawing.Size(52, 22);
+            this.lblHexPlace.TabIndex = 2;
+            this.lblHexPlace.Text = "Hex";
+            this.lblHexPlace.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
             // lblStorageType
             // 
@@ -245,7 +245,7 @@ namespace FlasherGUI.Forms
             // gbxSelectKeyIndex
             // 
             this.gbxSelectKeyIndex.Controls.Add(this.lblStorageType);
-            this.gbxSelectKeyIndex.Controls.Add(this.tbxHexPlace);
+            this.gbxSelectKeyIndex.Controls.Add(this.lblHexPlace);
             this.gbxSelectKeyIndex.Controls.Add(this.label1);
             this.gbxSelectKeyIndex.Controls.Add(this.nudKeyPlace);
             this.gbxSelectKeyIndex.Location = new System.Drawing.Point(11, 83);
@@ -296,7 +296,7 @@ namespace FlasherGUI.Forms
         private System.Windows.Forms.DataGridView dataGridView1;
         private System.Windows.Forms.BindingSource cKeyInfoBindingSource;
         private System.Windows.Forms.Button btnGetKeyInfo;
-        private System.Windows.Forms.Label tbxHexPlace;
+        private System.Windows.Forms.Label lblHexPlace;
         private System.Windows.Forms.Label lblStorageType;
         private System.Windows.Forms.DataGridViewTextBoxColumn indexDataGridViewTextBoxColumn;
         private System.Windows.Forms.DataGridViewTextBoxColumn TypeString;

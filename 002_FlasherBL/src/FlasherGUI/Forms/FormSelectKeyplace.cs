@@ -14,7 +14,7 @@ namespace FlasherGUI.Forms
         /// <summary>
         /// One entry per key slot, so slots run 0..135 (0x87), matching nudKeyPlace.Maximum of 135.
         /// </summary>
-        private const Byte MAX_KEY_INDEX = 0x88; // 136        
+        private const Byte KEY_PLACE_COUNT = 0x88; // 136
         private CVcpTag _tag;
         private List<CKeyInfo> _keyInfo = new List<CKeyInfo>();
         private CFlasherVCP.AcceptTagDelegate _acceptTagDelegate;
@@ -30,17 +30,17 @@ namespace FlasherGUI.Forms
             lblError.Text = string.Empty;
             lblError.ForeColor = System.Drawing.Color.Red;
             Text = string.Format("{0} {1} (Label: {2})", tag.ID, tag.Name, tag.LabelStr);
-            tbxHexPlace.Text = string.Empty;
+            lblHexPlace.Text = string.Empty;
             dataGridView1.Visible = false;
             // Shrink to the minimum size while the grid is hidden. btnGetKeyInfo_Click grows the
             // form again when it shows the grid.
             this.Size = this.MinimumSize;
 
-            for (byte i = 0; i < MAX_KEY_INDEX; i++)
+            for (byte i = 0; i < KEY_PLACE_COUNT; i++)
             {
                 // Fill every slot with a placeholder so that _keyInfo[i] exists for each index and
                 // list position equals slot index. Later reads replace these entries in place.
-                _keyInfo.Add(new CKeyInfo(0xFF, (byte)0x00, i));
+                _keyInfo.Add(new CKeyInfo((byte)CKeyInfo.EType.UNKNOWN, 0, i));
             }
 
             // nudKeyPlace.Value is bound to Index of the current item, so moving the binding
@@ -109,8 +109,8 @@ namespace FlasherGUI.Forms
                             // Preselect slot 2 for this tag. The user can still change it.
                             nudKeyPlace.Value = 2;
                         }
-                        CLblKey lblKey = tag as CLblKey;
-                        if (lblKey.RemoveKey == true)
+                        CLblKey keyTag = tag as CLblKey;
+                        if (keyTag.RemoveKey == true)
                         {
                             lblKeyText.Text = "Select index to remove a user key";
                             _storeKey = false;
@@ -118,8 +118,8 @@ namespace FlasherGUI.Forms
                         else
                         {
                             lblKeyText.Text = string.Format("Select index to store the user key (Type={0}, Usage={1})",
-                            CEnumUtils.GetDescription(typeof(CKeyInfo.EType), lblKey.Algo),
-                            CEnumUtils.GetDescription(typeof(CKeyInfo.EKdf), lblKey.KDF));
+                            CEnumUtils.GetDescription(typeof(CKeyInfo.EType), keyTag.Algo),
+                            CEnumUtils.GetDescription(typeof(CKeyInfo.EKdf), keyTag.KDF));
                         }
                     }
                     break;
@@ -139,14 +139,14 @@ namespace FlasherGUI.Forms
         }
 
 
-        private void nudKeyPlace1_ValueChanged(object sender, EventArgs e)
+        private void nudKeyPlace_ValueChanged(object sender, EventArgs e)
         {
             nudKeyPlace.Text = Convert.ToString(nudKeyPlace.Value);
             UpdateGuiState();
         }
 
 
-        private void nudKeyPlace1_TextChanged(object sender, EventArgs e)
+        private void nudKeyPlace_TextChanged(object sender, EventArgs e)
         {
             UpdateGuiState();
         }
@@ -163,8 +163,8 @@ namespace FlasherGUI.Forms
 
             if (parseOK)
             {
-                tbxHexPlace.ForeColor = SystemColors.ControlText;
-                tbxHexPlace.Text = string.Format("0x{0:X2}", address);
+                lblHexPlace.ForeColor = SystemColors.ControlText;
+                lblHexPlace.Text = string.Format("0x{0:X2}", address);
                 // Valid because list position equals slot index. This shows the selected slot's
                 // storage type and row, and the binding sets Value to the typed place.
                 cKeyInfoBindingSource.Position = address;
@@ -172,8 +172,8 @@ namespace FlasherGUI.Forms
             }
             else
             {
-                tbxHexPlace.ForeColor = Color.Red;
-                tbxHexPlace.Text = "!";
+                lblHexPlace.ForeColor = Color.Red;
+                lblHexPlace.Text = "!";
                 nudKeyPlace.BackColor = Color.Red;
             }
 
@@ -329,7 +329,7 @@ namespace FlasherGUI.Forms
                 {
                     // One read per slot, 136 in all. The first failure jumps to the error box,
                     // leaving earlier slots updated and later ones as they were.
-                    for (byte index = 0; index < MAX_KEY_INDEX; index++)
+                    for (byte index = 0; index < KEY_PLACE_COUNT; index++)
                     {
                         _keyInfo[index] = _getKeyInfoDelegate(index);
                     }

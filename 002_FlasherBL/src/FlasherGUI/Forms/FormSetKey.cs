@@ -14,8 +14,6 @@ namespace FlasherGUI.Forms
     /// </summary>
     public class FormSetKey : Form
     {
-        private const byte MAX_KEY_PLACE = 0x87;
-
         // Key length in bytes of the types whose length is known; other types take any length.
         private static readonly Dictionary<CKeyInfo.EType, int> KeyLengths = new Dictionary<CKeyInfo.EType, int>
         {
@@ -63,7 +61,7 @@ namespace FlasherGUI.Forms
                 }
             }
             cbxType.DisplayMember = cbxKdf.DisplayMember = "Value";
-            nudPlace.Value = Math.Min(keyInfo.Index, MAX_KEY_PLACE);
+            nudPlace.Value = Math.Min(keyInfo.Index, CUserKeyStore.MaxKeyPlace);
             // A place that holds a key preselects its type and usage; otherwise AES 128 without KDF.
             int typeIndex = IndexOf(cbxType, keyInfo.Type);
             cbxType.SelectedIndex = typeIndex >= 0 ? typeIndex : IndexOf(cbxType, CKeyInfo.EType.AES128);
@@ -161,7 +159,7 @@ namespace FlasherGUI.Forms
             lblPlace.Text = "Key index";
             // nudPlace
             nudPlace.Location = new Point(90, 13);
-            nudPlace.Maximum = MAX_KEY_PLACE;
+            nudPlace.Maximum = CUserKeyStore.MaxKeyPlace;
             nudPlace.Name = "nudPlace";
             nudPlace.Size = new Size(60, 20);
             nudPlace.TabIndex = 0;
