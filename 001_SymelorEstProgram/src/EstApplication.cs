@@ -96,10 +96,10 @@ namespace Symelor.Est.Program
                     // The key is compared ignoring case.
                     if (arg.StartsWith("-lng", StringComparison.InvariantCultureIgnoreCase) && e.Args.Length >= index + 2)
                     {
-                        string LanguageShortcut = e.Args[index + 1];
+                        string languageShortcut = e.Args[index + 1];
                         foreach (LanguageInfo languageInfo in TranslationManager.AvailableLanguages)
                         {
-                            if (string.Compare(LanguageShortcut, languageInfo.LanguageKey, StringComparison.InvariantCultureIgnoreCase) == 0)
+                            if (string.Compare(languageShortcut, languageInfo.LanguageKey, StringComparison.InvariantCultureIgnoreCase) == 0)
                             {
                                 TranslationManager.LoadLanguage(languageInfo.LanguageKey);
                                 cancelUserLanguage = true;

@@ -151,14 +151,14 @@ namespace Symelor.Est.Program
         /// <param name="e">The <see cref="System.Windows.RoutedEventArgs"/> instance containing the event data.</param>
         private void OnEditAppConfigButtonClicked(object sender, RoutedEventArgs e)
         {
-            string appPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\AppConfiguration.xml";
+            string appConfigPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\AppConfiguration.xml";
             var startInfo = new System.Diagnostics.ProcessStartInfo();
             startInfo.FileName = "notepad.exe";
-            startInfo.Arguments = ("\"" + appPath + "\"");
+            startInfo.Arguments = ("\"" + appConfigPath + "\"");
 
             // Notepad is started elevated only when the current user lacks Modify rights on the
             // file.
-            if (!Shared.Common.FilePathHelper.GetPermission(System.Security.AccessControl.FileSystemRights.Modify, appPath))
+            if (!Shared.Common.FilePathHelper.GetPermission(System.Security.AccessControl.FileSystemRights.Modify, appConfigPath))
             {
                 startInfo.Verb = "runas";
             }

@@ -23,23 +23,23 @@ namespace Symelor.Est.Program
         static extern int DwmExtendFrameIntoClientArea(IntPtr hWnd, ref MARGINS pMarInset);
 
         [DllImport("dwmapi.dll", EntryPoint = "DwmIsCompositionEnabled")]
-        static extern int DwmIsCompositionEnabled(ref int en);
+        static extern int DwmIsCompositionEnabled(ref int enabled);
 
 
         /// <summary>
         /// The window must already have a handle; before that, HwndSource.FromHwnd gives no source.
         /// </summary>
-        public static void ExtendGlass(Window window, Thickness thikness)
+        public static void ExtendGlass(Window window, Thickness thickness)
         {
             try
             {
-                int pvAttrValue = 0;
-                // The return value is ignored. If the call fails, pvAttrValue stays 0 and the
+                int compositionEnabled = 0;
+                // The return value is ignored. If the call fails, compositionEnabled stays 0 and the
                 // plain background is used.
-                DwmIsCompositionEnabled(ref pvAttrValue);
+                DwmIsCompositionEnabled(ref compositionEnabled);
                 
                 // Major version 6 or higher is required, together with composition being on.
-                if(System.Environment.OSVersion.Version.Major > 5 && pvAttrValue > 0)
+                if(System.Environment.OSVersion.Version.Major > 5 && compositionEnabled > 0)
                 {
                     WindowInteropHelper helper = new WindowInteropHelper(window);
                     HwndSource source = HwndSource.FromHwnd(helper.Handle);
@@ -51,16 +51,16 @@ namespace Symelor.Est.Program
                     System.Drawing.Graphics graphics = System.Drawing.Graphics.FromHwnd(source.Handle);
                     // WPF units are 1/96 inch, so margins are scaled to device pixels, e.g. at 144
                     // DPI a thickness of 10 becomes 15 pixels. Fractions are truncated.
-                    float dpiX = (graphics.DpiX / 96);
-                    float dpiY = (graphics.DpiY / 96);        
+                    float scaleX = (graphics.DpiX / 96);
+                    float scaleY = (graphics.DpiY / 96);        
                     graphics.Dispose();
                     
                     MARGINS margins = new MARGINS() 
                     { 
-                        cxLeftWidth = (int)(thikness.Left * dpiX), 
-                        cxRightWidth = (int)(thikness.Right * dpiX), 
-                        cyBottomHeight = (int)(thikness.Bottom * dpiY), 
-                        cyTopHeight = (int)(thikness.Top * dpiY)
+                        cxLeftWidth = (int)(thickness.Left * scaleX), 
+                        cxRightWidth = (int)(thickness.Right * scaleX), 
+                        cyBottomHeight = (int)(thickness.Bottom * scaleY), 
+                        cyTopHeight = (int)(thickness.Top * scaleY)
                     };
 
                     window.Background = System.Windows.Media.Brushes.Transparent;

@@ -1,6 +1,6 @@
 namespace Symelor.Est.Program
 {
-    class Startup
+    class Program
     {
         /// <summary>
         /// Installs the plugin package given as the first argument.
