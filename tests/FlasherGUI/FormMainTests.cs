@@ -14,7 +14,7 @@ using Xunit;
 namespace Tests.FlasherGUI
 {
     /// <summary>
-    /// The jobs of Flasher Pro's main window, as a user does them.
+    /// What a user does in Flasher Pro's main window.
     /// </summary>
     public class FormMainTests : GuiTestBase
     {
@@ -143,7 +143,7 @@ namespace Tests.FlasherGUI
                 port.SelectedItem = "COM7";
                 Assert.False(download.Enabled);
 
-                FormMainOpen(form, file);
+                DropFile(form, file);
                 Assert.Equal(CFlasherFactory.Instance.GetFlasher(file).SupportedBaudrates.Select(x => x.ToString()), baud.Items.Cast<string>());
                 if (baud.Items.Count > 1)
                 {
@@ -263,9 +263,9 @@ namespace Tests.FlasherGUI
         }
 
         /// <summary>
-        /// Opens a file the way the recent list does.
+        /// Opens a file the way a drop on the window does.
         /// </summary>
-        private static void FormMainOpen(FormMain form, string file)
+        private static void DropFile(FormMain form, string file)
         {
             var data = new DataObject(DataFormats.FileDrop, new[] { file });
             typeof(Control).GetMethod("OnDragDrop", BindingFlags.Instance | BindingFlags.NonPublic)

@@ -5,9 +5,9 @@ using Xunit;
 namespace Tests.FlasherGUI
 {
     /// <summary>
-    /// The parts the jobs rest on: a settings file that cannot be read.
+    /// A settings file that cannot be read gives the defaults.
     /// </summary>
-    public class BranchTests : GuiTestBase
+    public class SettingsFileTests : GuiTestBase
     {
         [Fact]
         public void Settings_BrokenFile_GivesDefaults()
