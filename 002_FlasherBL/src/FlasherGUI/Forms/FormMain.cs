@@ -715,7 +715,7 @@ namespace FlasherGUI.Forms
         }
         #endregion                
 
-        #region Label Text Ellispise
+        #region Label Text Ellipsis
 
         /// <summary>
         /// If text is longer than space set tooltip to full text
